@@ -1,0 +1,8 @@
+namespace PrintHub.Model
+{
+    public interface ILX500Data
+    {
+        int EdgeScanSkipCount {get;set;}
+
+    }
+}

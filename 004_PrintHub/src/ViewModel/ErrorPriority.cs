@@ -1,0 +1,11 @@
+namespace PrintHub.ViewModel
+{
+    public enum ErrorPriority
+    {
+        Ignored,
+        Low,
+        Medium,
+        High,
+        Critical
+    }
+}

@@ -1,0 +1,7 @@
+namespace PrintHub.ViewModel
+{
+    public interface ICheckUpdates
+    {
+        bool ShouldCheckForUpdates { get; }
+    }
+}

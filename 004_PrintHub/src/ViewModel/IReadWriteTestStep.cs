@@ -1,0 +1,10 @@
+using Torlafen.Print;
+
+namespace PrintHub.ViewModel
+{
+    public interface IReadWriteTestStep
+    {
+        bool TestSuccess { get; }
+        HexString WriteAttempt { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PrintHub.ViewModel
+{
+    public interface IStartProcess
+    {
+        IProcess Start(string fileName);
+    }
+}

@@ -1,0 +1,33 @@
+using ElreVel.UI.WPF.MVVM;
+using PrintHub.Model;
+using PrintHub.Properties;
+using System;
+
+namespace PrintHub.ViewModel
+{
+	public class UpdateCheck : ICheckUpdates
+	{
+		public bool ShouldCheckForUpdates
+		{
+			get
+			{
+				// Elvelix builds never check for updates automatically.
+				bool flag = App.Oem == PrintHubOem.Elvelix;
+				bool result;
+				if(flag)
+				{
+					result = false;
+				}
+				else
+				{
+					DateTime lastUpdateCheck = Settings.Default.LastUpdateCheck;
+					TimeSpan updateCheckSpan = Settings.Default.UpdateCheckSpan;
+					// A check is due only once the configured span has passed since the last check
+					// and the updater is installed.
+					result = (DateTime.Now - lastUpdateCheck > updateCheckSpan && Updater.UpdaterInstalled);
+				}
+				return result;
+			}
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace PrintHub.ViewModel
+{
+    public enum UpdateState
+    {
+        None,
+        Checking,
+        CheckingAlpha,
+        UpdateFailed,
+        NoUpdates,
+        UpdatesFound,
+        UpdaterMissing
+    }
+}
