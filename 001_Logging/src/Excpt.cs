@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-namespace Logging
+namespace ElreVel.Logging
 {
     /// <summary>
     /// Exception display to trace

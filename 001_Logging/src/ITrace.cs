@@ -1,6 +1,6 @@
 using System;
 
-namespace Logging
+namespace ElreVel.Logging
 {
     /// <summary>
     /// Interface for application tracing and exception logging.
@@ -44,5 +44,36 @@ namespace Logging
         /// <param name="sPathIn">File path</param>
         /// <param name="sFileIn">File name</param>
         void SetupTraceSource(string sTraceIn, string sPathIn, string sFileIn);
+
+        /// <summary>
+        /// Log an information message
+        /// </summary>
+        /// <param name="message">Message entry</param>
+        void Info(string message);
+
+        /// <summary>
+        /// Log a detailed message
+        /// </summary>
+        /// <param name="message">Message entry</param>
+        void Verbose(string message);
+
+        /// <summary>
+        /// Log a warning message
+        /// </summary>
+        /// <param name="message">Message entry</param>
+        void Warning(string message);
+
+        /// <summary>
+        /// Log an error message
+        /// </summary>
+        /// <param name="message">Message entry</param>
+        void Error(string message);
+
+        /// <summary>
+        /// Log a message at the given level
+        /// </summary>
+        /// <param name="message">Message, such as an ExceptionMessage</param>
+        /// <param name="level">Level of the entry</param>
+        void SendMessage(IMessage message, TraceLevel level = TraceLevel.Error);
     }
 }

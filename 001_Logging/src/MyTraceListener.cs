@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 
-namespace Logging
+namespace ElreVel.Logging
 {
     /// <summary>
     ///     Handles the logging

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
-namespace Logging
+namespace ElreVel.Logging
 {
     /// <summary>
     /// A thread-safe tracer that has automatic flushing turned on.
@@ -88,6 +88,47 @@ namespace Logging
             {
                 // Identical to LogInfo; both write Information entries.
                 _trace.TraceEvent(TraceEventType.Information, 1, sMsg);
+                _trace.Flush();
+            }
+        }
+
+        public void Info(string message) => Write(TraceEventType.Information, message);
+
+        public void Verbose(string message) => Write(TraceEventType.Verbose, message);
+
+        public void Warning(string message) => Write(TraceEventType.Warning, message);
+
+        public void Error(string message) => Write(TraceEventType.Error, message);
+
+        /// <summary>
+        /// Log a message at the given level
+        /// </summary>
+        /// <param name="message">Message, such as an ExceptionMessage</param>
+        /// <param name="level">Level of the entry</param>
+        public void SendMessage(IMessage message, TraceLevel level = TraceLevel.Error)
+        {
+            switch (level)
+            {
+                case TraceLevel.Verbose:
+                    Verbose(message.Text);
+                    break;
+                case TraceLevel.Info:
+                    Info(message.Text);
+                    break;
+                case TraceLevel.Warning:
+                    Warning(message.Text);
+                    break;
+                default:
+                    Error(message.Text);
+                    break;
+            }
+        }
+
+        private void Write(TraceEventType eventType, string sMsg)
+        {
+            if (_trace != null)
+            {
+                _trace.TraceEvent(eventType, 1, sMsg);
                 _trace.Flush();
             }
         }
