@@ -7,6 +7,6 @@ namespace PrinterLibrary
     /// </summary>
     public interface IHaveRfid : ITorlafenPrinter
     {
-        RfidModule RfidModule { get; }
+        IRfidModule RfidModule { get; }
     }
 }

@@ -20,7 +20,9 @@ namespace PrinterLibrary
         /// fields to be byte-swapped.
         /// </summary>
         void ParseStatus(byte[] byteStatus, int bytesReceived, bool FixEndian);
+        byte[] RequestStatusCommand(byte type);
         byte[] SetUsbSerialNumberCommand(string value);
+        string Usb { get; }
     }
 
     public interface IProductionStatus

@@ -17,6 +17,10 @@ namespace PrinterLibrary
         event EventHandler StatusChanged;
 
         Alignment Alignment { get; }
+        /// <summary>
+        /// While set, UpdateStatus sends no status request.
+        /// </summary>
+        bool BlockUpdateStatus { get; set; }
         bool CanSendCommands { get; }
         Cartridge Cartridge { get; }
         SystemStatus CurrentState { get; }
@@ -41,6 +45,9 @@ namespace PrinterLibrary
         bool AlignCartridge();
         bool CleanCartridge();
         int GenerateNewSerialNumber();
+        bool GetIniValue(IniValue value);
+        void SetIniValue(IniValue value, bool enabled);
+        bool SendRfidFailPrint();
         bool ResetToFactoryDefaults();
         bool SendRawFile(string fileLocation, string jobName = "");
         bool SerialNumberInUse(int value);

@@ -16,8 +16,8 @@ namespace PrinterLibrary
         public const string LX910DriverIniFile = "pt_lp910.ini";
         public const string LX910DriverName = "Color Label 910";
         public const string LX910PrinterDriverDll = "PT_910_d.dll";
-        internal LX910(string printerName)
-            : base(printerName)
+        public LX910(string printerName, IPrinterConnection connection)
+            : base(printerName, connection)
         {
             // The modules share this instance's status object, so they see each ParseStatus update
             // without being rebuilt.
@@ -46,12 +46,16 @@ namespace PrinterLibrary
         }
         public override string DriverName
         {
-            get { return LX910DriverName; }
+            get { return Driver.DriverName; }
+        }
+        public override DriverInfo Driver
+        {
+            get { return new DriverInfo(LX910DriverName, LX910PrinterDriverDll, LX910DriverIniFile); }
         }
 
         public override Version DriverVersion
         {
-            get { return new Version(WindowsPrinterBridge.GetPrinterDriverVersion(LX910PrinterDriverDll)); }
+            get { return new Version(WindowsPrinterBridge.GetPrinterDriverVersion(Driver.DriverDll)); }
         }
         private IList<PrinterError> _errorList;
         public override IList<PrinterError> ErrorList

@@ -9,7 +9,7 @@ namespace PrinterLibrary.Mock
         /// <summary>
         /// The RFID unit is backed by a fixed MockRfidStatus, so it works without hardware.
         /// </summary>
-        public RfidModule RfidModule { get; set; } = new RfidModule(new MockRfidStatus(), null);
+        public IRfidModule RfidModule { get; set; } = new RfidModule(new MockRfidStatus(), null);
 
         public MockRX500(string printerName) : base(printerName)
         {

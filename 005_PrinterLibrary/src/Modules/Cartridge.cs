@@ -34,4 +34,107 @@ namespace PrinterLibrary.Modules
     /// Backed by int; the order sets the stored values, Normal = 0 through InkEmpty = 4.
     /// </summary>
     public enum CartridgeState : int { Normal, Invalid, Missing, InkLow, InkEmpty }
+
+    /// <summary>
+    /// The ink cartridge: its state, ink left, maintenance settings and costs per job.
+    /// </summary>
+    public class Cartridge : IMedia
+    {
+        /// <summary>
+        /// Cost of a cartridge until the user enters one.
+        /// </summary>
+        public const double DefaultCost = 74.95;
+
+        /// <summary>
+        /// Share of ink left below which the cartridge shows as low.
+        /// </summary>
+        private const double InkLowShare = 0.15;
+
+        private readonly ICartridgeStatus _status;
+        private readonly IPrinterConnection _connection;
+        private readonly ICartridgeValue _value;
+
+        public Cartridge(ICartridgeStatus status, IPrinterConnection connection, ICartridgeValue value)
+        {
+            _status = status;
+            _connection = connection;
+            _value = value;
+        }
+
+        public CartridgeType Brand => _value.Brand;
+
+        public CartridgeState CartridgeState
+        {
+            get
+            {
+                if (!_status.HasCartridge) return CartridgeState.Missing;
+                if (_status.InstalledCartridgeOemID != _status.AllowedCartridgeOemID) return CartridgeState.Invalid;
+                if (PercentRemaining <= _value.PercentAtEmpty) return CartridgeState.InkEmpty;
+                if (PercentRemaining <= InkLowShare) return CartridgeState.InkLow;
+                return CartridgeState.Normal;
+            }
+        }
+
+        /// <summary>
+        /// The user's cost of a cartridge, kept with the printer's statistics.
+        /// </summary>
+        public double Cost
+        {
+            get => Statistics?.UserCartridgeCost ?? DefaultCost;
+            set => Statistics.UserCartridgeCost = value;
+        }
+
+        public bool NeedsAlignment => _status.AlignmentNeededSet && !_status.SuppressAlignmentNeeded;
+
+        public int PagesBetweenMaintenanceWipes => _status.PagesBetweenMaintenanceWipes;
+
+        public double PercentRemaining => Math.Max(0, Math.Min(1, 1 - (double)_status.SpitsUsed / _value.MaxSpitCount));
+
+        public int SecondsBetweenMaintenanceSpits => _status.SecondsBetweenMaintenanceSpits;
+
+        public bool SuppressAlignmentNeeded => _status.SuppressAlignmentNeeded;
+
+        internal PrinterStatistics Statistics { get; set; }
+
+        public double CostPerPage(PrintJob job)
+        {
+            return Cost * SharePerPage(job);
+        }
+
+        public int PagesFromFull(PrintJob job)
+        {
+            var share = SharePerPage(job);
+            return share > 0 ? (int)(1 / share) : 0;
+        }
+
+        public int PagesRemaining(PrintJob job)
+        {
+            return (int)(PagesFromFull(job) * PercentRemaining);
+        }
+
+        public void SetPagesBetweenMaintenanceWipes(int pages)
+        {
+            _connection.Send(_status.SetMaintenanceWipesCommand(pages));
+        }
+
+        public void SetSecondsBetweenMaintenanceSpits(int seconds)
+        {
+            _connection.Send(_status.SetMaintenanceSpitsCommand(seconds));
+        }
+
+        public bool SetSuppressAlignmentNeeded(bool shouldSuppress)
+        {
+            return _connection.Send(_status.SetSuppressAlignmentCommand(shouldSuppress));
+        }
+
+        /// <summary>
+        /// Share of a cartridge one page of the job used, by its most used colour.
+        /// </summary>
+        private double SharePerPage(PrintJob job)
+        {
+            if (job.PageCount == 0) return 0;
+            var spits = Math.Max(job.CyanSpitCount, Math.Max(job.MagentaSpitCount, job.YellowSpitCount));
+            return (double)spits / _value.MaxSpitCount / job.PageCount;
+        }
+    }
 }

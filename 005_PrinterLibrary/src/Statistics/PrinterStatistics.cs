@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using Logging;
+using ElreVel.Logging;
 
 namespace PrinterLibrary.Statistics {
 
