@@ -121,6 +121,12 @@ namespace PrinterLibrary
 
         internal abstract IPrinterStatus InternalStatus { get; }
 
+        /// <summary>
+        /// The manager that found this printer, whose printers a USB serial number must differ
+        /// from.
+        /// </summary>
+        internal IManagePrinters Manager { get; set; } = PrinterManager.Instance;
+
         public bool AlignCartridge()
         {
             return SendEmbeddedPrn(AlignCartridgePrnFile);
@@ -186,7 +192,7 @@ namespace PrinterLibrary
         public bool SerialNumberInUse(int value)
         {
             var serial = value.ToString("D3");
-            return PrinterManager.Instance.GetAllPrinters()
+            return Manager.GetAllPrinters()
                 .Any(p => p != this && p.PrinterName != PrinterName && p.PID == PID && p.USBSerialNumber == serial);
         }
 
@@ -334,7 +340,7 @@ namespace PrinterLibrary
             using (var bytes = new MemoryStream())
             {
                 stream.CopyTo(bytes);
-                return Connection.SendRawJob(bytes.ToArray(), Path.GetFileNameWithoutExtension(resourceName));
+                return Connection.SendRawJob(bytes.ToArray(), resourceName.Split('.').Reverse().Skip(1).First());
             }
         }
 

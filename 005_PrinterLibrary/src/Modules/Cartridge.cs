@@ -103,8 +103,8 @@ namespace PrinterLibrary.Modules
 
         public int PagesFromFull(PrintJob job)
         {
-            var share = SharePerPage(job);
-            return share > 0 ? (int)(1 / share) : 0;
+            var spits = JobSpits(job);
+            return spits > 0 ? (int)((double)_value.MaxSpitCount * job.PageCount / spits) : 0;
         }
 
         public int PagesRemaining(PrintJob job)
@@ -133,8 +133,12 @@ namespace PrinterLibrary.Modules
         private double SharePerPage(PrintJob job)
         {
             if (job.PageCount == 0) return 0;
-            var spits = Math.Max(job.CyanSpitCount, Math.Max(job.MagentaSpitCount, job.YellowSpitCount));
-            return (double)spits / _value.MaxSpitCount / job.PageCount;
+            return (double)JobSpits(job) / _value.MaxSpitCount / job.PageCount;
+        }
+
+        private static ulong JobSpits(PrintJob job)
+        {
+            return Math.Max(job.CyanSpitCount, Math.Max(job.MagentaSpitCount, job.YellowSpitCount));
         }
     }
 }

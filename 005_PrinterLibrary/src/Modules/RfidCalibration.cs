@@ -50,10 +50,12 @@ namespace PrinterLibrary.Modules
             var rfid = _printer.RfidModule;
             var start = rfid.AntennaPosition;
             var points = new List<RfidCalibrationPoint>();
-            for (var location = start - SearchDistance; location <= start + SearchDistance + Step / 2; location += Step)
+            var steps = (int)Math.Round(2 * SearchDistance / Step);
+            for (var i = 0; i <= steps; i++)
             {
+                var location = Math.Round(start - SearchDistance + i * Step, 3);
                 var tags = rfid.MoveTagTo(location) ? rfid.ReadEpcTag(1).Count() : 0;
-                points.Add(new RfidCalibrationPoint(Math.Round(location, 3), tags, rfid.GetFieldStrength()));
+                points.Add(new RfidCalibrationPoint(location, tags, rfid.GetFieldStrength()));
             }
             CalibrationResult = points;
 

@@ -48,8 +48,11 @@ namespace PrinterLibrary
                 var registration = _registrations.Select(r => r.Find(installed.DriverName)).FirstOrDefault(r => r != null);
                 if (registration == null) continue;
 
-                found.Add(known.FirstOrDefault(p => p.PrinterName == installed.PrinterName && p.DriverName == installed.DriverName)
-                          ?? registration.Create(installed.PrinterName, _connect(installed.PrinterName)));
+                var printer = known.FirstOrDefault(p => p.PrinterName == installed.PrinterName)
+                              ?? registration.Create(installed.PrinterName, _connect(installed.PrinterName));
+                if (printer is TorlafenPrinter torlafenPrinter)
+                    torlafenPrinter.Manager = this;
+                found.Add(printer);
             }
             _printers.RefreshList(new TorlafenPrinterCollection(found));
         }
