@@ -9,6 +9,7 @@ namespace PrinterLibrary
         bool AlignmentNeededSet { get; }
         AllowedCartridgeID AllowedCartridgeOemID { get; }
         bool CanChangeCartridge { get; }
+        ushort CartridgeChanges { get; }
         LogicalCartridgeID CartridgeID { get; }
         bool HasCartridge { get; }
         AllowedCartridgeID InstalledCartridgeOemID { get; }

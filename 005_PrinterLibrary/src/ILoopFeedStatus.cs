@@ -9,5 +9,7 @@ namespace PrinterLibrary
         byte MaxLoopCalibration { get; }
         byte MidLoopCalibration { get; }
         byte MinLoopCalibration { get; }
+        bool LoopCreationEnabled { get; }
+        byte[] SetLoopCreationCommand(bool enable);
     }
 }

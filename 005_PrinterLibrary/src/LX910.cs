@@ -222,6 +222,10 @@ namespace PrinterLibrary
             {
                 get { return CartridgeStatus.HasFlag(CartridgeStatus.PenInInstallPosition); }
             }
+            public ushort CartridgeChanges
+            {
+                get { return _lx910Status.CartridgeChanges; }
+            }
             public byte[] CapPenCommand
             {
                 get { return new byte[] { 0x1b, 0x04, 0x09, 0x00, 0x00, 0x00, 0x00, 0x00 }; }
@@ -352,6 +356,10 @@ namespace PrinterLibrary
             public int LabelsBetweenWipes
             {
                 get { return _lx910Status.NumLabelsPerWipe; }
+            }
+            public bool LoopCreationEnabled
+            {
+                get { return SystemMode.HasFlag(SystemModeFlagsLX910.LoopCreation); }
             }
             public byte[] LoopCalibrationCommand
             {
@@ -761,6 +769,17 @@ namespace PrinterLibrary
                 }
                 return PrinterConnection.SetSystemPageValue(SystemPageCommand, (byte)SystemPageOffsetLX910.SystemModeControlOffset, newMode);
             }
+            /// <summary>
+            /// Like the alignment flag, only the LoopCreation bit changes and the others are copied
+            /// from the last parsed status.
+            /// </summary>
+            public byte[] SetLoopCreationCommand(bool enable)
+            {
+                var newMode = enable
+                    ? (byte)((byte)SystemMode | (byte)SystemModeFlagsLX910.LoopCreation)
+                    : (byte)((byte)SystemMode & ~(byte)SystemModeFlagsLX910.LoopCreation);
+                return PrinterConnection.SetSystemPageValue(SystemPageCommand, (byte)SystemPageOffsetLX910.SystemModeControlOffset, newMode);
+            }
             public byte[] SetTOFModeCommand(TOFSensorType mode)
             {
                 return PrinterConnection.SetSystemPageValue(SystemPageCommand, (byte)SystemPageOffsetLX910.TOFMode, (byte)mode);
@@ -1083,6 +1102,7 @@ namespace PrinterLibrary
         {
             CutterSystem = 0x01,
             FeedPrintLength = 0x02,
+            LoopCreation = 0x04,
             InitFeedOnPOR = 0x10,
             DoCutOnFirstTOFEdge = 0x20,
             ShowAlignmentNeeded = 0x80

@@ -20,6 +20,8 @@ namespace PrinterLibrary {
 
     public bool CanChangeCartridge => throw new NotImplementedException();
 
+    public ushort CartridgeChanges => 12;
+
     /// <summary>
     /// Fixed cartridge id, so report and lookup code always sees the same cartridge type when
     /// testing.

@@ -26,7 +26,7 @@ namespace PrintHub.Model {
       this.ErrorPrinter = fromPrinter;
       this.InternalError = descriptor;
       // InternalError must be set first because Descriptor reads it. The key is the enum name plus
-      // "Title", e.g. MediaOut gives "MediaOutTitle". A missing resource falls back to the enum
+      // "Title", e.g. PaperOut gives "PaperOutTitle". A missing resource falls back to the enum
       // name.
       this.Title = this.ErrorResources.GetString(string.Format("{0}Title", this.Descriptor)) ?? this.Descriptor;
 
@@ -34,9 +34,9 @@ namespace PrintHub.Model {
       // later treats null as empty.
       this.Description = this.ErrorResources.GetString(string.Format("{0}Desc", this.Descriptor));
 
-      // This relies on enum order: values below NeedsAlign are Low, and NeedsAlign and everything
-      // after it are High.
-      this.Priority = descriptor < PrinterError.NeedsAlign ? ErrorPriority.Low : ErrorPriority.High;
+      // This relies on enum order: values below AlignmentNeeded are Low, and AlignmentNeeded and
+      // everything after it are High.
+      this.Priority = descriptor < PrinterError.AlignmentNeeded ? ErrorPriority.Low : ErrorPriority.High;
     }
 
     private ITorlafenPrinter ErrorPrinter { get; }
@@ -107,7 +107,7 @@ namespace PrintHub.Model {
       // Any error without a case throws ArgumentOutOfRangeException, so a new PrinterError value
       // needs a case here before Solution is read.
       switch(error) {
-        case PrinterError.NeedsAlign: {
+        case PrinterError.AlignmentNeeded: {
           changeCartridge = PrinterInstructions.GetAlignInstructions(printer);
           // The second delegate suppresses the alignment request; the third ties the action to
           // printer.CanSendCommands.
@@ -118,53 +118,53 @@ namespace PrintHub.Model {
           instructions = InstructionResource.AlignmentNeeded;
           break;
         }
-        case PrinterError.CipherError:
+        case PrinterError.AmbientTempOutOfRange:
         case PrinterError.InvalidCartridge:
-        case PrinterError.CallAdvisory:
-        case PrinterError.InvalidEntry:
-        case PrinterError.MotorError:
-        case PrinterError.SystemError: {
+        case PrinterError.ModelNumberError:
+        case PrinterError.BufferOverrunError:
+        case PrinterError.CarrierServoError:
+        case PrinterError.FeedServoError: {
           instructions = InstructionResource.RestartAndCall;
           break;
         }
 
-        case PrinterError.PrintPathJam:
-        case PrinterError.CartridgePaused:
-        case PrinterError.LabelLoadError:
-        case PrinterError.SpotSensorError:
-        case PrinterError.InterfaceJam:
-        case PrinterError.AlertRequired:
-        case PrinterError.OutputFault: {
+        case PrinterError.PaperJam:
+        case PrinterError.CarrierStall:
+        case PrinterError.FeedStall:
+        case PrinterError.CutterError:
+        case PrinterError.LifterSystemError:
+        case PrinterError.PrintImageOutOfBounds: {
           instructions = InstructionResource.RemoveObstruction;
           break;
         }
 
-        case PrinterError.InterfaceSupplyExit:
-        case PrinterError.InterfaceSupplyEntry:
-        case PrinterError.MediaJam:
-        case PrinterError.InputExitJam: {
-          // These jams may leave jobs queued, so a Cancel All Jobs step is added.
+        case PrinterError.InkEmpty:
+        case PrinterError.MissingCartridge:
+        case PrinterError.PenTypeError:
+        case PrinterError.PenDataError: {
+          // These stop the job, which may stay queued, so a Cancel All Jobs step is added.
           mayContainJobs = true;
           changeCartridge = PrinterInstructions.GetChangeCartridgeInstructions(printer);
           instructions = InstructionResource.ChangeCartridge;
           break;
         }
 
-        case PrinterError.RibbonError:
-        case PrinterError.InterfaceRibbonOut: {
+        case PrinterError.PenShort:
+        case PrinterError.InkLow:
+        case PrinterError.DisplayInkLow: {
           changeCartridge = PrinterInstructions.GetChangeCartridgeInstructions(printer);
           instructions = InstructionResource.ChangeCartridge;
           break;
         }
 
-        case PrinterError.MediaSensorError:
-        case PrinterError.MediaOut: {
+        case PrinterError.EndOfRoll:
+        case PrinterError.PaperOut: {
           instructions = InstructionResource.ChangeMedia;
           mayContainJobs = true;
           break;
         }
 
-        case PrinterError.IncorrectSensorMode: {
+        case PrinterError.TofEdgeSensingError: {
           instructions = InstructionResource.MatchSensorMode;
           break;
         }

@@ -21,15 +21,15 @@ namespace PrintHub.Model
             {
                 switch (Type)
                 {
-                    case TOFSensorType.Continuous:
+                    case TOFSensorType.ContinuousMode:
                         {
                             return Resources.Continuous;
                         }
-                    case TOFSensorType.DieCut:
+                    case TOFSensorType.ThroughMode:
                         {
                             return Resources.DieCut;
                         }
-                    case TOFSensorType.Reflective:
+                    case TOFSensorType.ReflectiveMode:
                         {
                             return Resources.Reflective;
                         }

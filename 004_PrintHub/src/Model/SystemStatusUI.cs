@@ -20,31 +20,31 @@ namespace PrintHub.Model
             {
                 switch (Status)
                 {
-                    case PrinterLibrary.SystemStatus.BUSY:
+                    case PrinterLibrary.SystemStatus.Busy:
                         {
                             return Resources.Busy;
                         }
-                    case PrinterLibrary.SystemStatus.IDLE:
+                    case PrinterLibrary.SystemStatus.Idle:
                         {
                             return Resources.Idle;
                         }
-                    case PrinterLibrary.SystemStatus.OFFLINE:
+                    case PrinterLibrary.SystemStatus.Offline:
                         {
                             return Resources.Offline;
                         }
-                    case PrinterLibrary.SystemStatus.PAUSED:
+                    case PrinterLibrary.SystemStatus.Paused:
                         {
                             return Resources.Paused;
                         }
-                    case PrinterLibrary.SystemStatus.POWER_UP:
+                    case PrinterLibrary.SystemStatus.PowerUpCycle:
                         {
                             return Resources.PowerUpCycle;
                         }
-                    case PrinterLibrary.SystemStatus.PRINTING:
+                    case PrinterLibrary.SystemStatus.Printing:
                         {
                             return Resources.Printing;
                         }
-                    case PrinterLibrary.SystemStatus.UNKNOWN:
+                    case PrinterLibrary.SystemStatus.Unknown:
                         {
                             return Resources.Unknown;
                         }

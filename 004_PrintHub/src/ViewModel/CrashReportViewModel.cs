@@ -1,6 +1,5 @@
 using System;
 using ElreVel.UI.WPF;
-using ElreVel.IPC;
 using ElreVel.Logging;
 using PrintHub.Model;
 

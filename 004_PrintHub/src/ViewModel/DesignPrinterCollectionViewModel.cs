@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Torlafen.Print;
-using Torlafen.Print.Mock;
+using PrinterLibrary;
+using PrinterLibrary.Mock;
 using PrintHub.Model;
 
 namespace PrintHub.ViewModel
@@ -16,8 +16,8 @@ namespace PrintHub.ViewModel
 
       public List<PrinterViewModel> AvailablePrinters { get; } = new List<PrinterViewModel>
       {
-         new PrinterViewModel(new MockPrintHeadPrinter("UnicornLX500"), new StatisticDictionary()),
-         new PrinterViewModel(new MockPrintHeadPrinter("PizzaLX910"), new StatisticDictionary()),
+         new PrinterViewModel(new MockRX500("UnicornLX500"), new StatisticDictionary()),
+         new PrinterViewModel(new MockRX500("PizzaLX910"), new StatisticDictionary()),
       };
 
       /// <summary>

@@ -3,7 +3,7 @@ using ElreVel.Logging;
 using ElreVel.UI.WPF;
 using ElreVel.UI.WPF.Command;
 using ElreVel.UI.WPF.MVVM;
-using Torlafen.Print;
+using PrinterLibrary;
 using PrintHub.Model;
 using PrintHub.Model.Instructions;
 
@@ -53,7 +53,7 @@ namespace PrintHub.ViewModel
       /// <summary>
       /// Shows the solution steps attached to a printer error.
       /// </summary>
-      public InstructionViewModel(ITorlafenPrinter printer, PrinterErrorViewModel error) : this(printer, error.Solution)
+      public InstructionViewModel(ITorlafenPrinter printer, PrinterErrorUI error) : this(printer, error.Solution)
       {
       }
       #region Properties

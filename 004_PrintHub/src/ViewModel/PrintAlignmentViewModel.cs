@@ -30,7 +30,7 @@ namespace PrintHub.ViewModel {
     /// <summary>
     /// Keeps in the logger for debugging.
     /// </summary>
-    private readonly Logging.ITrace _trace;
+    private readonly ElreVel.Logging.ITrace _trace;
 
 
     /// <summary>
@@ -38,7 +38,7 @@ namespace PrintHub.ViewModel {
     /// </summary>
     /// <param name="labelPrinter">The label printer.</param>
     public PrintAlignmentViewModel(ITorlafenPrinter labelPrinter) {
-      this._trace = Logging.TracerST.Instance;
+      this._trace = ElreVel.Logging.TracerST.Instance;
       this.CurrentPrinter = labelPrinter;
 
       this._horizontal = new ActionAggregator<double>(Alignment.SetHorzOffset);
@@ -85,7 +85,7 @@ namespace PrintHub.ViewModel {
     /// Gets a value indicating whether [cutter enabled].
     /// </summary>
     public bool CutterEnabled {
-      get { return this.CurrentPrinter.LabelFeed.PresentMode.HasFlag(PresentMode.Cutter); }
+      get { return this.CurrentPrinter.LabelFeed.PresentMode.HasFlag(PresentMode.EnableCutter); }
     }
 
     /// <summary>
@@ -269,7 +269,7 @@ namespace PrintHub.ViewModel {
       if(!this._skipCount.IsEditing) this.OnPropertyChanged(nameof(this.ScanEdgesSkipCount));
       // LastState tracks transitions. Leaving RemoveMedia arms a skip count refresh.
       if(this.LastState != this.CurrentState) {
-        if(this.LastState == SystemStatus.RemoveMedia) {
+        if(this.LastState == SystemStatus.Paused) {
           this.ShouldUpdateSkipCount = true;
         }
         this.LastState = this.CurrentState;

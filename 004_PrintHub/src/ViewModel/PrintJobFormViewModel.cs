@@ -16,7 +16,7 @@ using ElreVel.Logging;
 using ElreVel.UI.WPF;
 using ElreVel.UI.WPF.Command;
 using ElreVel.UI.WPF.MVVM;
-using Torlafen.Print;
+using PrinterLibrary;
 using PrintHub.Model;
 using PrintHub.Properties;
 
@@ -133,7 +133,7 @@ namespace PrintHub.ViewModel
 
       public double PercentagePerPrint => PrintJob.CartridgeUsedPerPrint.Maximum;
 
-      public string PrinterTitle => ((ITorlafenPrinter)PrintJob.PrinterUsed).Driver.DriverName;
+      public string PrinterTitle => ((ITorlafenPrinter)PrintJob.PrinterUsed).DriverName;
 
       public int PrintsFromFull => PrintJob.PrintsPerCartridge;
 
@@ -182,17 +182,17 @@ namespace PrintHub.ViewModel
          {
             // 74.95 is the fallback shown when the job has no printer. The setter has no such
             // guard.
-            return PrintJob.PrinterUsed == null ? 74.95 : PrintJob.PrinterUsed.PrintHead.Cost;
+            return PrintJob.PrinterUsed == null ? 74.95 : PrintJob.PrinterUsed.Cartridge.Cost;
          }
          set
          {
             // Floating-point comparison with a tolerance, so tiny rounding differences do not
             // count as a change.
-            if (Math.Abs(PrintJob.PrinterUsed.PrintHead.Cost - value) > .0001)
+            if (Math.Abs(PrintJob.PrinterUsed.Cartridge.Cost - value) > .0001)
             {
                _trace.Info($"[CHANGE] Cartridge Cost - old: {UserCartridgeCost} new: {value}");
 
-               PrintJob.PrinterUsed.PrintHead.Cost = value;
+               PrintJob.PrinterUsed.Cartridge.Cost = value;
                OnPropertyChanged();
                // CostEstimate depends on the cartridge cost, so it is refreshed with it.
                OnPropertyChanged(nameof(CostEstimate));

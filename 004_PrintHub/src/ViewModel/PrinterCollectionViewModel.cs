@@ -4,11 +4,8 @@ using ElreVel.Logging;
 using ElreVel.UI.WPF;
 using ElreVel.UI.WPF.Command;
 using ElreVel.UI.WPF.MVVM;
-using Torlafen.Print;
-using Torlafen.Print.Connection;
-using Torlafen.Print.Modules;
-using Torlafen.Print.Registration;
-using PrintHub.Converters;
+using PrinterLibrary;
+using PrinterLibrary.Modules;
 using PrintHub.Model;
 using PrintHub.Model.Communication;
 using PrintHub.Properties;
@@ -35,7 +32,7 @@ namespace PrintHub.ViewModel
 		private readonly bool IsDisposing;
 		private PrinterViewModel _activePrinter;
 		private bool _hasStartedPrinting;
-		private PrinterErrorViewModel _selectedError;
+		private PrinterErrorUI _selectedError;
 		private PrinterViewModel _selectedPrinter;
 		private bool? _shouldShutDownAfterPrinting;
 		private bool _showUpdates;
@@ -120,7 +117,7 @@ namespace PrintHub.ViewModel
 			{
 				// Unknown counts as idle, so printers that never report a state do not hold the
 				// app in the printing state.
-				return this.BackingPrinters.All((ITorlafenPrinter p) => p.CurrentState == SystemStatus.IDLE || p.CurrentState == SystemStatus.Unknown);
+				return this.BackingPrinters.All((ITorlafenPrinter p) => p.CurrentState == SystemStatus.Idle || p.CurrentState == SystemStatus.Unknown);
 			}
 		}
 
@@ -169,7 +166,7 @@ namespace PrintHub.ViewModel
 			{
 				// A printer that is idle but still has queued jobs counts as printing, so the app
 				// does not close between jobs.
-				return !this.AllIdle || this.BackingPrinters.Any((ITorlafenPrinter p) => p.QueueController.IsJobsInQueue);
+				return !this.AllIdle || this.BackingPrinters.Any((ITorlafenPrinter p) => p.LocalQueue.IsJobsInQueue);
 			}
 		}
 
@@ -225,7 +222,7 @@ namespace PrintHub.ViewModel
 			set;
 		}
 
-		public PrinterErrorViewModel SelectedError
+		public PrinterErrorUI SelectedError
 		{
 			get
 			{
@@ -243,12 +240,12 @@ namespace PrintHub.ViewModel
 			}
 		}
 
-		public IEnumerable<PrinterErrorViewModel> SelectedErrorEnumeration
+		public IEnumerable<PrinterErrorUI> SelectedErrorEnumeration
 		{
 			get
 			{
 				PrinterViewModel selectedErrorPrinter = this.SelectedErrorPrinter;
-				return selectedErrorPrinter?.PrinterErrors.Where((PrinterErrorViewModel e) => e.Priority > ErrorPriority.Ignored);
+				return selectedErrorPrinter?.PrinterErrors.Where((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored);
 			}
 		}
 
@@ -297,7 +294,7 @@ namespace PrintHub.ViewModel
 							// Errors that are not Ignored are preferred. If every error is
 							// Ignored, the first one is still selected so the panel has something
 							// to show.
-							this.SelectedError = (this._selectedPrinter.PrinterErrors.FirstOrDefault((PrinterErrorViewModel e) => e.Priority > ErrorPriority.Ignored) ?? this.SelectedErrorPrinter.PrinterErrors[0]);
+							this.SelectedError = (this._selectedPrinter.PrinterErrors.FirstOrDefault((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored) ?? this.SelectedErrorPrinter.PrinterErrors[0]);
 						}
 					}
 				}
@@ -480,19 +477,19 @@ namespace PrintHub.ViewModel
 				bool flag = this._activePrinter?.AssociatedPrinter is IP60;
 				if(flag)
 				{
-					this._activePrinter.AssociatedPrinter.PrintHead.SetSuppressAlignmentWarning(false, false);
+					this._activePrinter.AssociatedPrinter.Cartridge.SetSuppressAlignmentNeeded(false);
 				}
 				// Example: with LastFilterChangeAt = 40 and FilterChangeFrequency = 10, the
 				// reminder appears once NumCartridgeChanges reaches 50. The counter is then reset
 				// to the current count.
-				bool flag2 = this._activePrinter?.AssociatedPrinter is IP60 && this._activePrinter.AssociatedPrinter.PrintHead.NumCartridgeChanges >= Settings.Default.LastFilterChangeAt + Settings.Default.FilterChangeFrequency;
+				bool flag2 = this._activePrinter?.AssociatedPrinter is IP60 && this._activePrinter.AssociatedPrinter.Cartridge.NumCartridgeChanges >= Settings.Default.LastFilterChangeAt + Settings.Default.FilterChangeFrequency;
 				if(flag2)
 				{
 					this.Interaction.ShowMessageBox(InstructionResource.FilterChangeTitle, InstructionResource.FilterChangeIP60);
-					Settings.Default.LastFilterChangeAt = this._activePrinter.AssociatedPrinter.PrintHead.NumCartridgeChanges;
+					Settings.Default.LastFilterChangeAt = this._activePrinter.AssociatedPrinter.Cartridge.NumCartridgeChanges;
 					Settings.Default.Save();
 				}
-				UpdateState updateState = Updater.CheckForUpdates(Settings.Default.BetaUpdates ? VersionPriority.Early : VersionPriority.Approved, "en-US");
+				UpdateState updateState = Updater.CheckForUpdates(Settings.Default.BetaUpdates ? VersionPriority.Beta : VersionPriority.Release, "en-US");
 				this.Trace.Info("Updater returned: " + updateState.ToString());
 				this.ShowUpdates = (updateState == UpdateState.UpdatesFound);
 				bool showUpdates = this.ShowUpdates;
@@ -552,12 +549,12 @@ namespace PrintHub.ViewModel
 		/// </summary>
 		private static bool HasPriorityErrors(PrinterViewModel printer)
 		{
-			return printer.PrinterErrors.Any((PrinterErrorViewModel e) => e.Priority > ErrorPriority.Ignored);
+			return printer.PrinterErrors.Any((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored);
 		}
 
 		private static bool PrinterHasError(PrinterViewModel printer)
 		{
-			return printer.PrinterErrors.Any((PrinterErrorViewModel e) => e.Priority > ErrorPriority.Ignored);
+			return printer.PrinterErrors.Any((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored);
 		}
 
 		private void CheckErrorPrinters()
@@ -626,7 +623,7 @@ namespace PrintHub.ViewModel
 			// The short pause gives any poll already running time to notice that timers are
 			// disabled before the updater starts.
 			System.Threading.Thread.Sleep(500);
-			Updater.LaunchUpdater(Settings.Default.BetaUpdates ? VersionPriority.Early : VersionPriority.Approved, System.Threading.Thread.CurrentThread.CurrentCulture.Name);
+			Updater.LaunchUpdater(Settings.Default.BetaUpdates ? VersionPriority.Beta : VersionPriority.Release, System.Threading.Thread.CurrentThread.CurrentCulture.Name);
 		}
 
 		private void PollRefresh()
@@ -704,8 +701,8 @@ namespace PrintHub.ViewModel
 			bool generatePrinterStatusXML = Settings.Default.GeneratePrinterStatusXML;
 			if(generatePrinterStatusXML)
 			{
-				string path = Path.Combine(Torlafen_URI.ComputerLocations.TorlafenApplicationData("PrintHub"), "PrinterStatus.xml");
-				PrinterStatusXMLGenerator.AllPrinterStatusXML(this.BackingPrinters, Environment.MachineName).Save(path);
+				string path = Path.Combine(ElreVel.Torlafen_URI.ComputerLocations.TorlafenApplicationData("PrintHub"), "PrinterStatus.xml");
+				PrinterLibrary.Statistics.PrinterStatusXMLGenerator.AllPrinterStatusXML(this.BackingPrinters, Environment.MachineName).Save(path);
 			}
 			this.OnPropertyChanged("AllIdle");
 			this.LaunchUpdaterCommand.RaiseCanExecuteChanged();
@@ -848,7 +845,7 @@ namespace PrintHub.ViewModel
 					{
 						dispatcher2.Invoke(delegate
 						{
-							this.SelectedErrorPrinter = (this.ErrorPrinters.FirstOrDefault((PrinterViewModel p) => p.PrinterErrors.Any((PrinterErrorViewModel e) => e.Priority > ErrorPriority.Ignored)) ?? this.ErrorPrinters[0]);
+							this.SelectedErrorPrinter = (this.ErrorPrinters.FirstOrDefault((PrinterViewModel p) => p.PrinterErrors.Any((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored)) ?? this.ErrorPrinters[0]);
 						});
 					}
 				}
@@ -865,7 +862,7 @@ namespace PrintHub.ViewModel
 						{
 							dispatcher3.Invoke(delegate
 							{
-								this.SelectedError = (this.SelectedErrorPrinter.PrinterErrors.FirstOrDefault((PrinterErrorViewModel e) => e.Priority > ErrorPriority.Ignored) ?? this.SelectedErrorPrinter.PrinterErrors[0]);
+								this.SelectedError = (this.SelectedErrorPrinter.PrinterErrors.FirstOrDefault((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored) ?? this.SelectedErrorPrinter.PrinterErrors[0]);
 							});
 						}
 					}

@@ -3,9 +3,9 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using ElreVel.Logging;
-using Torlafen.Print.Modules;
+using PrinterLibrary.Modules;
 using PrintHub.Model;
-using Torlafen.Print;
+using PrinterLibrary;
 
 namespace PrintHub.ViewModel
 {
@@ -30,31 +30,31 @@ namespace PrintHub.ViewModel
         {
 
         }
-        public PrinterSettingsViewModel(IHavePrintHead printer)
+        public PrinterSettingsViewModel(ITorlafenPrinter printer)
         {
             _trace = TracerST.Instance;
             CurrentPrinter = printer;
-            _spits = new ActionAggregator<int>(CurrentPrinter.PrintHead.SetSecondsBetweenMaintenanceSpits);
-            _pages = new ActionAggregator<int>(CurrentPrinter.PrintHead.SetPagesBetweenMaintenanceWipes);
+            _spits = new ActionAggregator<int>(CurrentPrinter.Cartridge.SetSecondsBetweenMaintenanceSpits);
+            _pages = new ActionAggregator<int>(CurrentPrinter.Cartridge.SetPagesBetweenMaintenanceWipes);
             CurrentPrinter.StatusChanged += CurrentPrinter_StatusChanged;
         }
         public bool CantSendCommands => !CurrentPrinter.CanSendCommands;
-        public IHavePrintHead CurrentPrinter { get; }
+        public ITorlafenPrinter CurrentPrinter { get; }
         public SystemStatus CurrentState => CurrentPrinter.CurrentState;
-        public SystemStatusWrapper CurrentStateUI => new SystemStatusWrapper(CurrentPrinter.CurrentState);
+        public SystemStatusUI CurrentStateUI => new SystemStatusUI(CurrentPrinter.CurrentState);
 
 
         public string DeviceSerialNumber => CurrentPrinter.DeviceInfo.GetDeviceSerialNumber();
-        public string DriverName => CurrentPrinter.Driver.DriverName;
-        public Version DriverVersion => CurrentPrinter.Driver.GetDriverVersion();
+        public string DriverName => CurrentPrinter.DriverName;
+        public Version DriverVersion => CurrentPrinter.DriverVersion;
         public bool LoopCreation
         {
-            get => CurrentPrinter is IHaveContinuousFeed printer && printer.ContinuousFeed.EnableLoopCreation;
+            get => CurrentPrinter is LX910 printer && printer.LoopFeed.EnableLoopCreation;
             set
             {
-                if (CurrentPrinter is IHaveContinuousFeed printer)
+                if (CurrentPrinter is LX910 printer)
                 {
-                    printer.ContinuousFeed.SetEnableLoopCreation(value);
+                    printer.LoopFeed.SetEnableLoopCreation(value);
                 }
 
             }
@@ -62,7 +62,7 @@ namespace PrintHub.ViewModel
         public int MaintenancePages
         {
             // A pending edit held in the aggregator wins over the value read from the print head.
-            get => _pages.LastValue ?? CurrentPrinter.PrintHead.PagesBetweenMaintenanceWipes;
+            get => _pages.LastValue ?? CurrentPrinter.Cartridge.PagesBetweenMaintenanceWipes;
             set
             {
                 // Comparing with the shown value stops an unchanged entry from being logged or
@@ -77,7 +77,7 @@ namespace PrintHub.ViewModel
 
         public int MaintenanceSpits
         {
-            get => _spits.LastValue ?? CurrentPrinter.PrintHead.SecondsBetweenMaintenanceSpits;
+            get => _spits.LastValue ?? CurrentPrinter.Cartridge.SecondsBetweenMaintenanceSpits;
             set
             {
                 if (MaintenanceSpits != value)
@@ -92,42 +92,42 @@ namespace PrintHub.ViewModel
         /// Checks the pending value, not the one on the device. It must be in range and not already
         /// in use.
         /// </summary>
-        public bool NewUsbValid => CurrentPrinter.UsbSerialNumber.ValueInRange(UsbSerialNumber)
-                                   && !CurrentPrinter.UsbSerialNumber.ValueInUse(UsbSerialNumber);
-        public string PGA => CurrentPrinter.CoreFirmware.PgaVersion.ToString();
-        public DateTime PrinterFirmwareDate => CurrentPrinter.CoreFirmware.FirmwareDate;
+        public bool NewUsbValid => CurrentPrinter.USBSerialValueInRange(UsbSerialNumber)
+                                   && !CurrentPrinter.SerialNumberInUse(UsbSerialNumber);
+        public string PGA => CurrentPrinter.HC11.PgaVersion.ToString();
+        public DateTime PrinterFirmwareDate => CurrentPrinter.HC11.FirmwareDate;
 
-        public string PrinterFirmwareDateOnly => CurrentPrinter.CoreFirmware.FirmwareDate.ToShortDateString();
-        public Version PrinterFirmwareVersion => CurrentPrinter.CoreFirmware.FirmwareVersion;
+        public string PrinterFirmwareDateOnly => CurrentPrinter.HC11.FirmwareDate.ToShortDateString();
+        public Version PrinterFirmwareVersion => CurrentPrinter.HC11.FirmwareVersion;
         /// <summary>
         /// Only the minor part is padded, so version 3.5 shows as "3.05".
         /// </summary>
-        public string PrinterFirmwareVersionFormatted => $"{CurrentPrinter.CoreFirmware.FirmwareVersion.Major}.{CurrentPrinter.CoreFirmware.FirmwareVersion.Minor:D2}";
+        public string PrinterFirmwareVersionFormatted => $"{CurrentPrinter.HC11.FirmwareVersion.Major}.{CurrentPrinter.HC11.FirmwareVersion.Minor:D2}";
         public Version SoftwareVersion => Assembly.GetExecutingAssembly().GetName().Version;
-        public Version STM32Version => (CurrentPrinter as IHaveInterfaceChip)?.InterfaceFirmware.FirmwareVersion;
+        public Version STM32Version => (CurrentPrinter as IHaveSTM32)?.STM32.FirmwareVersion;
         /// <summary>
         /// Both parts are padded, so 1.2 shows as "01.02". The text is empty when there is no
         /// interface chip.
         /// </summary>
-        public string STM32VersionFormatted => CurrentPrinter is IHaveInterfaceChip ch 
-            ? $"{ch.InterfaceFirmware.FirmwareVersion.Major:D2}.{ch.InterfaceFirmware.FirmwareVersion.Minor:D2}"
+        public string STM32VersionFormatted => CurrentPrinter is IHaveSTM32 ch 
+            ? $"{ch.STM32.FirmwareVersion.Major:D2}.{ch.STM32.FirmwareVersion.Minor:D2}"
             : "";
         public bool SuppressAlignmentFlag
         {
-            get => CurrentPrinter.PrintHead.SuppressAlignmentWarning;
+            get => CurrentPrinter.Cartridge.SuppressAlignmentNeeded;
             set
             {
-                if (CurrentPrinter.PrintHead.SuppressAlignmentWarning != value)
+                if (CurrentPrinter.Cartridge.SuppressAlignmentNeeded != value)
                 {
-                    _trace.Info($"Setting suppress Alignment flag - old: {CurrentPrinter.PrintHead.SuppressAlignmentWarning} new: {value}");
-                    CurrentPrinter.PrintHead.SetSuppressAlignmentWarning(value, false);
+                    _trace.Info($"Setting suppress Alignment flag - old: {CurrentPrinter.Cartridge.SuppressAlignmentNeeded} new: {value}");
+                    CurrentPrinter.Cartridge.SetSuppressAlignmentNeeded(value);
                 }
             }
         }
         public int UsbSerialNumber
         {
             // The typed value stays local until SetUsbSerialNumber writes it to the printer.
-            get => _tempUsb ?? CurrentPrinter.UsbSerialNumber.CurrentValue;
+            get => _tempUsb ?? (int.TryParse(CurrentPrinter.USBSerialNumber, out var usb) ? usb : 0);
             set
             {
                 if (UsbSerialNumber != value)
@@ -145,7 +145,7 @@ namespace PrintHub.ViewModel
         public void GenerateUsb()
         {
             // Assigning through the property logs the change and refreshes the validity check.
-            UsbSerialNumber = CurrentPrinter.UsbSerialNumber.GenerateNewValue();
+            UsbSerialNumber = CurrentPrinter.GenerateNewSerialNumber();
             _trace.Info($"New USB generated {UsbSerialNumber}");
         }
         public void ResetFactoryDefaults()
@@ -156,8 +156,8 @@ namespace PrintHub.ViewModel
         public void SetUsbSerialNumber()
         {
             // CurrentValue is read before the write, so the log shows the old number.
-            _trace.Info($"{CurrentPrinter.PrinterName}: Setting serial number from {CurrentPrinter.UsbSerialNumber.CurrentValue} to {UsbSerialNumber}");
-            CurrentPrinter.UsbSerialNumber.SetUsbSerialNumber(UsbSerialNumber);
+            _trace.Info($"{CurrentPrinter.PrinterName}: Setting serial number from {CurrentPrinter.USBSerialNumber} to {UsbSerialNumber}");
+            CurrentPrinter.SetUsbSerialNumber(UsbSerialNumber);
             // Dropping the pending value makes the getter read the printer again.
             _tempUsb = null;
         }
@@ -192,16 +192,16 @@ namespace PrintHub.ViewModel
         /// </summary>
         public void CalibratePaperOut()
         {
-            (CurrentPrinter as IHaveStockFeed)?.StockFeed.CalibratePaperOut();
+            CurrentPrinter.LabelFeed.CalibratePaperOut();
         }
 
         public bool HasPaper()
         {
             // Any one of these errors counts as no paper. An empty error list means paper is
             // loaded.
-            if (CurrentPrinter.ErrorList.Contains(PrinterError.TransportReadyPositionMismatch) 
-                || CurrentPrinter.ErrorList.Contains(PrinterError.MediaOutDetected) 
-                || CurrentPrinter.ErrorList.Contains(PrinterError.StockDriveUnexpectedMediaOut))
+            if (CurrentPrinter.ErrorList.Contains(PrinterError.PaperOut) 
+                || CurrentPrinter.ErrorList.Contains(PrinterError.EndOfRoll) 
+                || CurrentPrinter.ErrorList.Contains(PrinterError.TofEdgeSensingError))
                 return false;
             return true;
         }

@@ -8,9 +8,8 @@ using System.Windows.Input;
 using ElreVel.Logging;
 using ElreVel.UI.WPF.Command;
 using ElreVel.UI.WPF.MVVM;
-using Torlafen.Print;
-using Torlafen.Print.Connection;
-using Torlafen.Print.Modules;
+using PrinterLibrary;
+using PrinterLibrary.Modules;
 using PrintHub.Model.Wrappers;
 
 namespace PrintHub.ViewModel
@@ -93,8 +92,8 @@ namespace PrintHub.ViewModel
         /// </summary>
         public RfidViewModel()
         {
-            CurrentPrinter = new Torlafen.Print.Mock.MockRfidPrinter("mock", new StubRfidModule());
-            Calibration = new RfidCalibrationWrapper();
+            CurrentPrinter = new PrinterLibrary.Mock.MockRX500("mock") { RfidModule = new StubRfidModule() };
+            Calibration = new RfidCalibrationResultsWrapper();
             ReadWriteSteps.Add(new WriteSuccess(HexString.FromEnglish("Hello"), HexString.FromEnglish("Hello")));
             ReadWriteSteps.Add(new WriteFail(HexString.FromEnglish("Goodbye")));
         }
@@ -107,10 +106,10 @@ namespace PrintHub.ViewModel
             // Calibration and the read/write test exclude each other, and both need the printer to
             // be Ready.
             CalibrateCommand = new RelayCommand(obj => StartCalibration(),
-                (obj => !ReadTestExecuting && (CurrentPrinter.CurrentState == SystemStatus.Ready && !CalibrationExecuting)));
+                (obj => !ReadTestExecuting && (CurrentPrinter.CurrentState == SystemStatus.Idle && !CalibrationExecuting)));
 
             StartReadWriteTestCommand = new RelayCommand(obj => StartReadTest(), 
-                (obj => CurrentPrinter.CurrentState == SystemStatus.Ready && !ReadTestExecuting && !CalibrationExecuting));
+                (obj => CurrentPrinter.CurrentState == SystemStatus.Idle && !ReadTestExecuting && !CalibrationExecuting));
 
             StopReadWriteTestCommand = new RelayCommand(obj => StopReadTest(), obj => ReadTestExecuting);
 
@@ -122,12 +121,12 @@ namespace PrintHub.ViewModel
 
             // Created after the commands, so the CanExecute lambdas only read Calibration once it
             // exists.
-            Calibration = new RfidCalibrationWrapper(new RfidCalibration(printer, Trace));
+            Calibration = new RfidCalibrationResultsWrapper(new RfidCalibration(printer, Trace));
             CurrentPrinter.StatusChanged += CurrentPrinter_StatusChanged;
         }
 
-        private RfidCalibrationWrapper _calibration;
-        public RfidCalibrationWrapper Calibration
+        private RfidCalibrationResultsWrapper _calibration;
+        public RfidCalibrationResultsWrapper Calibration
         {
             get { return _calibration; }
             set

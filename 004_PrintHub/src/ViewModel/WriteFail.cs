@@ -1,4 +1,4 @@
-using Torlafen.Print;
+using PrinterLibrary;
 
 namespace PrintHub.ViewModel
 {

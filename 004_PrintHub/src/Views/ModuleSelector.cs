@@ -55,7 +55,7 @@ namespace PrintHub.Views
             }
 
             // Both alignment modes share one template.
-            if (item is ContinuousAlignmentViewModel || item is LabelAlignmentViewModel)
+            if (item is PrintAlignmentViewModel || item is PrintAlignmentViewModel)
             {
                 return element.FindResource("PrintAlignment") as DataTemplate;
             }

@@ -84,6 +84,8 @@ namespace PrinterLibrary.Modules
             set => Statistics.UserCartridgeCost = value;
         }
 
+        public int NumCartridgeChanges => _status.CartridgeChanges;
+
         public bool NeedsAlignment => _status.AlignmentNeededSet && !_status.SuppressAlignmentNeeded;
 
         public int PagesBetweenMaintenanceWipes => _status.PagesBetweenMaintenanceWipes;

@@ -17,6 +17,12 @@ namespace PrinterLibrary.Modules
         public byte MaxLoopCalibration => _status.MaxLoopCalibration;
         public byte MidLoopCalibration => _status.MidLoopCalibration;
         public byte MinLoopCalibration => _status.MinLoopCalibration;
+        public bool EnableLoopCreation => _status.LoopCreationEnabled;
+
+        public bool SetEnableLoopCreation(bool enable)
+        {
+            return _connection.Send(_status.SetLoopCreationCommand(enable));
+        }
 
         public bool CalibrateLoop()
         {

@@ -1,6 +1,6 @@
 using ElreVel.Logging;
-using Torlafen.Print;
-using Torlafen.Print.Modules;
+using PrinterLibrary;
+using PrinterLibrary.Modules;
 using System;
 using System.Linq;
 

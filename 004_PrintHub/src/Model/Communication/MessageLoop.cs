@@ -3,8 +3,8 @@ using System.Linq;
 using System.Timers;
 using ElreVel.Logging;
 using ElreVel.UI.WPF.MVVM;
-using Torlafen.Print;
-using Torlafen.Print.Modules;
+using PrinterLibrary;
+using PrinterLibrary.Modules;
 
 namespace PrintHub.Model.Communication
 {
@@ -130,13 +130,13 @@ namespace PrintHub.Model.Communication
                 {
                     throw new FormatException("Printer name is a required parameter.");
                 }
-                IHaveVirtualButtons printer = PrinterManager.Instance.GetAllPrinters().OfType<IHaveVirtualButtons>().FirstOrDefault(p => p.PrinterName == printerName);
+                ITorlafenPrinter printer = PrinterManager.Instance.GetAllPrinters().FirstOrDefault(p => p.PrinterName == printerName);
                 if (printer == null)
                 {
                     throw new InvalidOperationException($"No Rfid Printer of name {printerName} not found.");
                 }
 
-                printer.VirtualButtons.Feed();
+                printer.LabelFeed.FeedPaper();
                 Trace.Info("RFID-only job. Feed command sent");
                 return;
             }
@@ -216,7 +216,7 @@ namespace PrintHub.Model.Communication
             this.IsRunning = false;
             this.MessageTimer.Stop();
         }
-        private bool AskForRetry(string message, IHavePrintHead printer)
+        private bool AskForRetry(string message, ITorlafenPrinter printer)
         {
             bool shouldRetry = true;
             Interaction.Dispatch(() => { shouldRetry = Interaction.ShowQuestionBox("RFID Error", message); });
@@ -226,7 +226,7 @@ namespace PrintHub.Model.Communication
                 if (printer != null)
                 {
                     Trace.Info("Sending 'X' Print before retrying");
-                    Interaction.Dispatch(() => { printer.PrintHead.SendRfidFailPrint(); });
+                    Interaction.Dispatch(() => { printer.SendRfidFailPrint(); });
                 }
             }
             else
@@ -234,7 +234,7 @@ namespace PrintHub.Model.Communication
                 Trace.Info("Tell print queue to abort.");
                 if (printer != null)
                 {
-                    ((ITorlafenPrinter)printer).QueueController.CancelAllJobs();
+                    ((ITorlafenPrinter)printer).LocalQueue.CancelAllJobs();
                 }
             }
             return shouldRetry;
@@ -254,10 +254,10 @@ namespace PrintHub.Model.Communication
                     case RfidResult.RFID_WaitingOnError:
                         return AskForRetry("\nWaiting for printer to have stock loaded with no errors.  Retry?\nClick Yes to retry.\nClick No to abort.", null);
                     case RfidResult.RFID_NoTagFound:
-                        return AskForRetry("\nNo RFID tag was found.  Retry on next label?\nClick Yes to retry.\nClick No to abort.", printer as IHavePrintHead);
+                        return AskForRetry("\nNo RFID tag was found.  Retry on next label?\nClick Yes to retry.\nClick No to abort.", printer as ITorlafenPrinter);
                     case RfidResult.RFID_WriteError:
                     default:
-                        return AskForRetry("\nFailed to write RFID tag.  Retry on next label?\nClick Yes to retry.\nClick No to abort.", printer as IHavePrintHead);
+                        return AskForRetry("\nFailed to write RFID tag.  Retry on next label?\nClick Yes to retry.\nClick No to abort.", printer as ITorlafenPrinter);
                 }
             }
             catch (Exception x)

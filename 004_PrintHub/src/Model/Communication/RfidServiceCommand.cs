@@ -1,7 +1,6 @@
 using ElreVel.Logging;
-using Torlafen.Print;
-using Torlafen.Print.Connection;
-using Torlafen.Print.Modules;
+using PrinterLibrary;
+using PrinterLibrary.Modules;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -135,7 +134,7 @@ namespace PrintHub.Model.Communication
         private bool WaitForIdle(int timeout)
         {
             Trace.Verbose("WaitForIdle started");
-            Task<bool> waitTask = Printer.WaitForStatusAsync(SystemStatus.Ready, timeout);
+            Task<bool> waitTask = Printer.WaitForStatusAsync(SystemStatus.Idle, timeout);
             waitTask.ConfigureAwait(false);
             waitTask.Wait();
 
