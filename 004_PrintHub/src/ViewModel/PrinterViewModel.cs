@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading;
 using ElreVel.Logging;
 using ElreVel.UI.WPF;
 using ElreVel.UI.WPF.MVVM;
@@ -18,6 +19,7 @@ namespace PrintHub.ViewModel
     public class PrinterViewModel : ViewModelBase
     {
         private readonly ITrace _trace = TracerST.Instance;
+        private readonly SynchronizationContext _uiContext = SynchronizationContext.Current;
         private IList<object> _modules;
 
         /// <param name="printer">The printer</param>
@@ -66,7 +68,11 @@ namespace PrintHub.ViewModel
 
         private void Printer_StatusChanged(object sender, EventArgs e)
         {
-            new TemplatedInteractionService().Dispatch(UpdateErrors);
+            // The error list is bound to the window, so it changes on the thread that made it.
+            if (_uiContext == null)
+                UpdateErrors();
+            else
+                _uiContext.Send(state => UpdateErrors(), null);
             try
             {
                 UpdateQueueStatistics();
