@@ -53,6 +53,7 @@ namespace StandIns
         public List<byte[]> Commands { get; } = new List<byte[]>();
 
         public double AntennaPosition { get; private set; } = 1.0;
+        public int FieldStrength { get; private set; } = 12;
         public double TagLocation { get; private set; }
         public string TagData(Segment segment) => _tag[segment];
 
@@ -125,8 +126,8 @@ namespace StandIns
                 case "AP?": return AntennaPosition.ToString(CultureInfo.InvariantCulture);
                 case "AP": AntennaPosition = double.Parse(value, CultureInfo.InvariantCulture); return "OK";
                 case "LOC?": return TagLocation.ToString(CultureInfo.InvariantCulture);
-                case "FS?": return TagInField ? "12" : "3";
-                case "FS": return "OK";
+                case "FS?": return FieldStrength.ToString();
+                case "FS": FieldStrength = int.Parse(value); return "OK";
                 case "MT": TagLocation = double.Parse(value, CultureInfo.InvariantCulture); return "OK";
                 case "MV": TagLocation += double.Parse(value, CultureInfo.InvariantCulture); return "OK";
                 case "RFID": TagLocation = AntennaPosition; return "OK";

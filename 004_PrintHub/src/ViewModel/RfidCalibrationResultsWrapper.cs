@@ -6,6 +6,7 @@ namespace PrintHub.ViewModel {
 
     public partial class RfidCalibrationResultsWrapper : ViewModelBase, IControlWindow {
         private readonly RfidCalibration _calibration;
+        private WindowSettingsController _controller;
 
         /// <summary>
         /// Before a printer is known: no calibration and no results.
@@ -19,7 +20,10 @@ namespace PrintHub.ViewModel {
 
         public IList<RfidCalibrationPoint> CalibrationResult => _calibration?.CalibrationResult;
 
-        public WindowSettingsController Controller { get; } = new WindowSettingsController("RFID Calibration");
+        /// <summary>
+        /// Made when a window is opened for the results.
+        /// </summary>
+        public WindowSettingsController Controller => _controller ?? (_controller = new WindowSettingsController("RFID Calibration"));
 
         public bool Calibrate() {
             var result = _calibration.Calibrate();

@@ -10,14 +10,11 @@ namespace PrinterLibrary.Modules
     /// </summary>
     public class RfidCalibrationPoint
     {
-        public RfidCalibrationPoint(double location, int tagsFound, int fieldStrength)
+        public RfidCalibrationPoint(double location, int tagsFound)
         {
             Location = location;
             TagsFound = tagsFound;
-            FieldStrength = fieldStrength;
         }
-
-        public int FieldStrength { get; }
         public double Location { get; }
         public int TagsFound { get; }
     }
@@ -55,7 +52,7 @@ namespace PrinterLibrary.Modules
             {
                 var location = Math.Round(start - SearchDistance + i * Step, 3);
                 var tags = rfid.MoveTagTo(location) ? rfid.ReadEpcTag(1).Count() : 0;
-                points.Add(new RfidCalibrationPoint(location, tags, rfid.GetFieldStrength()));
+                points.Add(new RfidCalibrationPoint(location, tags));
             }
             CalibrationResult = points;
 

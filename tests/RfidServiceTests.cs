@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Pipes;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using ElreVel.UI.WPF.MVVM;
+using PrinterLibrary;
+using PrintHub.Model;
+using PrintHub.Model.Communication;
+using PrintHub.ViewModel;
+using StandIns;
+using Xunit;
+
+namespace PrintHub.Tests
+{
+    public class RfidServiceTests
+    {
+        /// <summary>
+        /// Answers each question with the next answer given, then No.
+        /// </summary>
+        private class ScriptedInteraction : IInteractionService
+        {
+            private readonly Queue<bool> _answers;
+            public ScriptedInteraction(params bool[] answers) { _answers = new Queue<bool>(answers); }
+            public int Questions { get; private set; }
+            public void CursorBusy() { }
+            public void CursorNormal() { }
+            public void Dispatch(Action action) => action();
+            public bool ShowConfirmBox(string caption, string message) => ShowQuestionBox(caption, message);
+            public void ShowMessageBox(string caption, string message) { }
+            public bool ShowQuestionBox(string caption, string message) { Questions++; return _answers.Count > 0 && _answers.Dequeue(); }
+            public void ShowViewModelAsWindow(object viewModel) { }
+        }
+
+        private readonly StandInPrinter _device = new StandInPrinter();
+        private readonly string _pipeName = "PrintHubTest" + Guid.NewGuid().ToString("N");
+
+        private RX500 NewRfidPrinter(bool calibrated)
+        {
+            var printer = new RX500("RFID", _device);
+            if (calibrated) printer.RfidModule.SetAntennaPosition(StandInPrinter.PhysicalAntenna);
+            return printer;
+        }
+
+        /// <summary>
+        /// Runs one message through the hub's loop on a real pipe and returns the stand-in's reply.
+        /// </summary>
+        private string RoundTrip(ITorlafenPrinter printer, string line, IInteractionService interaction)
+        {
+            using (var server = new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte))
+            {
+                var connection = new LanguageMonitorConnection(new NamedPipeServerWrapper(server));
+                var loop = new MessageLoop(connection, new CommandParser(new TorlafenPrinterCollection(new[] { printer })), interaction);
+                var hub = Task.Run(() => loop.HandleNextCommand());
+                var reply = LanguageMonitorClient.SendLine(line, _pipeName);
+                hub.Wait(30000);
+                return reply;
+            }
+        }
+
+        [Fact]
+        public void RfidMessageWritesTheTagAndProceeds()
+        {
+            var printer = NewRfidPrinter(calibrated: true);
+            var reply = RoundTrip(printer, "<RFID>,Printer=RFID,HexData=3008ABCD,StartByte=0", new ScriptedInteraction());
+            Assert.Equal("LM_Proceed", reply);
+            Assert.Equal("3008ABCD", _device.TagData(Segment.Data));
+        }
+
+        [Fact]
+        public void MissingTagAsksToRetryPrintsTheRejectMarkThenAborts()
+        {
+            var printer = NewRfidPrinter(calibrated: false);
+            var interaction = new ScriptedInteraction(true, false);
+            var reply = RoundTrip(printer, "<RFID>,Printer=RFID,HexData=3008", interaction);
+            Assert.Equal("PH_Abort", reply);
+            Assert.Equal(2, interaction.Questions);
+            Assert.Equal(new[] { "LX910_Purge" }, _device.Jobs);
+        }
+
+        [Fact]
+        public void BadMessagesEndAsTheCodeSays()
+        {
+            var printer = NewRfidPrinter(calibrated: true);
+            var interaction = new ScriptedInteraction();
+            Assert.Equal("PH_Abort", RoundTrip(printer, "<RFID>,HexData=3008", interaction));
+            Assert.Equal(0, interaction.Questions);
+            Assert.Equal("PH_Abort", RoundTrip(printer, "<RFID>,Printer=Other,HexData=3008", interaction));
+            Assert.Equal(1, interaction.Questions);
+            Assert.Equal("PH_Abort", RoundTrip(printer, "<RFID>,Printer=RFID,HexData=30=08", interaction));
+            Assert.Equal("LM_Proceed", RoundTrip(printer, "<TEST>", interaction));
+            Assert.Equal("", RoundTrip(printer, "LM_ClosePipe", interaction));
+            Assert.Throws<InvalidOperationException>(() => new CommandParser(new TorlafenPrinterCollection())
+                .ParseCommandFromMessage("<RFID>,Printer=RFID,HexData=3008"));
+            Assert.Throws<FormatException>(() => MessageLoop.ParseValueString("Printer", new[] { "Printer=a=b" }));
+        }
+
+        [Fact]
+        public void RfidTabCalibratesAndCountsTheReadWriteTest()
+        {
+            var printer = NewRfidPrinter(calibrated: false);
+            var tab = new RfidViewModel(printer, new ScriptedInteraction());
+            RunReadWriteTest(tab);
+            Assert.True(tab.ReadTestFailures > 0);
+            Assert.Equal(0, tab.ReadTestSuccesses);
+
+            Assert.True(tab.CalibrateCommand.CanExecute(null));
+            tab.CalibrateCommand.Execute(null);
+            WaitUntil(() => !tab.CalibrationExecuting);
+            Assert.Equal("Calibration Success", tab.ActionText);
+            Assert.Equal(StandInPrinter.PhysicalAntenna, tab.RfidPosition, 3);
+            Assert.Equal(12, tab.FieldStrength);
+            Assert.NotEmpty(tab.Calibration.CalibrationResult);
+
+            tab.ClearTestResultsCommand.Execute(null);
+            RunReadWriteTest(tab);
+            Assert.True(tab.ReadTestSuccesses > 0);
+            Assert.Equal(0, tab.ReadTestFailures);
+            Assert.False(printer.BlockUpdateStatus);
+            Assert.Equal(0.0, _device.TagLocation);
+        }
+
+        [Theory]
+        [InlineData(1, UpdateState.NoUpdates)]
+        [InlineData(2, UpdateState.UpdatesFound)]
+        [InlineData(0, UpdateState.UpdateFailed)]
+        [InlineData(5, UpdateState.UpdateFailed)]
+        public void UpdaterExitCodesMapToUpdateStates(int exitCode, UpdateState expected)
+        {
+            lock (typeof(Updater))
+            {
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "TorlafenUpdater.sh"), Updater.UpdaterLocation, true);
+                File.SetUnixFileMode(Updater.UpdaterLocation, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+                var log = Path.GetTempFileName();
+                Environment.SetEnvironmentVariable("TORLAFEN_UPDATER_ANSWER", exitCode.ToString());
+                Environment.SetEnvironmentVariable("TORLAFEN_UPDATER_LOG", log);
+                try
+                {
+                    Assert.True(Updater.UpdaterInstalled);
+                    Assert.Equal(expected, Updater.CheckForUpdates(VersionPriority.Beta, "en-US"));
+                    Assert.Equal("-quick version=Beta language=en-US", File.ReadAllText(log).Trim());
+                }
+                finally
+                {
+                    File.Delete(Updater.UpdaterLocation);
+                }
+                Assert.Throws<InvalidOperationException>(() => Updater.CheckForUpdates(VersionPriority.Release, "en-US"));
+            }
+        }
+
+        private static void RunReadWriteTest(RfidViewModel tab)
+        {
+            tab.StartReadWriteTestCommand.Execute(null);
+            Thread.Sleep(700);
+            tab.StopReadWriteTestCommand.Execute(null);
+            WaitUntil(() => !tab.ReadTestExecuting);
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition() && watch.ElapsedMilliseconds < 20000) Thread.Sleep(50);
+            Assert.True(condition());
+        }
+    }
+}
