@@ -38,7 +38,7 @@ namespace PrinterLibrary.Modules
     /// <summary>
     /// The ink cartridge: its state, ink left, maintenance settings and costs per job.
     /// </summary>
-    public class Cartridge : IMedia
+    public class Cartridge : PrinterModule<ICartridgeStatus>, IMedia
     {
         /// <summary>
         /// Cost of a cartridge until the user enters one.
@@ -50,14 +50,11 @@ namespace PrinterLibrary.Modules
         /// </summary>
         private const double InkLowShare = 0.15;
 
-        private readonly ICartridgeStatus _status;
-        private readonly IPrinterConnection _connection;
         private readonly ICartridgeValue _value;
 
         public Cartridge(ICartridgeStatus status, IPrinterConnection connection, ICartridgeValue value)
+            : base(status, connection)
         {
-            _status = status;
-            _connection = connection;
             _value = value;
         }
 
@@ -67,8 +64,8 @@ namespace PrinterLibrary.Modules
         {
             get
             {
-                if (!_status.HasCartridge) return CartridgeState.Missing;
-                if (_status.InstalledCartridgeOemID != _status.AllowedCartridgeOemID) return CartridgeState.Invalid;
+                if (!Status.HasCartridge) return CartridgeState.Missing;
+                if (Status.InstalledCartridgeOemID != Status.AllowedCartridgeOemID) return CartridgeState.Invalid;
                 if (PercentRemaining <= _value.PercentAtEmpty) return CartridgeState.InkEmpty;
                 if (PercentRemaining <= InkLowShare) return CartridgeState.InkLow;
                 return CartridgeState.Normal;
@@ -84,17 +81,17 @@ namespace PrinterLibrary.Modules
             set => Statistics.UserCartridgeCost = value;
         }
 
-        public int NumCartridgeChanges => _status.CartridgeChanges;
+        public int NumCartridgeChanges => Status.CartridgeChanges;
 
-        public bool NeedsAlignment => _status.AlignmentNeededSet && !_status.SuppressAlignmentNeeded;
+        public bool NeedsAlignment => Status.AlignmentNeededSet && !Status.SuppressAlignmentNeeded;
 
-        public int PagesBetweenMaintenanceWipes => _status.PagesBetweenMaintenanceWipes;
+        public int PagesBetweenMaintenanceWipes => Status.PagesBetweenMaintenanceWipes;
 
-        public double PercentRemaining => Math.Max(0, Math.Min(1, 1 - (double)_status.SpitsUsed / _value.MaxSpitCount));
+        public double PercentRemaining => Math.Max(0, Math.Min(1, 1 - (double)Status.SpitsUsed / _value.MaxSpitCount));
 
-        public int SecondsBetweenMaintenanceSpits => _status.SecondsBetweenMaintenanceSpits;
+        public int SecondsBetweenMaintenanceSpits => Status.SecondsBetweenMaintenanceSpits;
 
-        public bool SuppressAlignmentNeeded => _status.SuppressAlignmentNeeded;
+        public bool SuppressAlignmentNeeded => Status.SuppressAlignmentNeeded;
 
         internal PrinterStatistics Statistics { get; set; }
 
@@ -116,17 +113,17 @@ namespace PrinterLibrary.Modules
 
         public void SetPagesBetweenMaintenanceWipes(int pages)
         {
-            _connection.Send(_status.SetMaintenanceWipesCommand(pages));
+            Connection.Send(Status.SetMaintenanceWipesCommand(pages));
         }
 
         public void SetSecondsBetweenMaintenanceSpits(int seconds)
         {
-            _connection.Send(_status.SetMaintenanceSpitsCommand(seconds));
+            Connection.Send(Status.SetMaintenanceSpitsCommand(seconds));
         }
 
         public bool SetSuppressAlignmentNeeded(bool shouldSuppress)
         {
-            return _connection.Send(_status.SetSuppressAlignmentCommand(shouldSuppress));
+            return Connection.Send(Status.SetSuppressAlignmentCommand(shouldSuppress));
         }
 
         /// <summary>

@@ -5,36 +5,32 @@ namespace PrinterLibrary.Modules
     /// <summary>
     /// What the printer tells of itself: model, OEM, counters and serial number.
     /// </summary>
-    public class DeviceInfo
+    public class DeviceInfo : PrinterModule<IPrinterStatus>
     {
-        private readonly IPrinterStatus _status;
-        private readonly IPrinterConnection _connection;
-
         public DeviceInfo(IPrinterStatus status, IPrinterConnection connection)
+            : base(status, connection)
         {
-            _status = status;
-            _connection = connection;
         }
 
-        public byte AmbientTemperature => _status.AmbientTemperature;
-        public byte ModelNumber => _status.ModelNumber;
-        public byte OEM => _status.OEM;
-        public int RecordNumber => _status.RecordNumber;
-        public uint TotalPrints => ((IDeviceInfoStatus)_status).TotalPrints;
+        public byte AmbientTemperature => Status.AmbientTemperature;
+        public byte ModelNumber => Status.ModelNumber;
+        public byte OEM => Status.OEM;
+        public int RecordNumber => Status.RecordNumber;
+        public uint TotalPrints => ((IDeviceInfoStatus)Status).TotalPrints;
 
         public string GetDeviceSerialNumber()
         {
-            return _status.Usb.TrimEnd('\0', ' ');
+            return Status.Usb.TrimEnd('\0', ' ');
         }
 
         public bool ResetToFactoryDefaults()
         {
-            return _connection.Send(_status.ResetFactoryDefaultCommand);
+            return Connection.Send(Status.ResetFactoryDefaultCommand);
         }
 
         public void WriteStatusData(TextWriter writer)
         {
-            _status.WriteStatusData(writer);
+            Status.WriteStatusData(writer);
         }
     }
 }

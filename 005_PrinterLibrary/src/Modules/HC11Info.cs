@@ -6,23 +6,19 @@ namespace PrinterLibrary.Modules
     /// <summary>
     /// The main controller's firmware.
     /// </summary>
-    public class HC11Info
+    public class HC11Info : PrinterModule<IHC11Status>
     {
-        private readonly IHC11Status _status;
-        private readonly IPrinterConnection _connection;
-
         public HC11Info(IHC11Status status, IPrinterConnection connection)
+            : base(status, connection)
         {
-            _status = status;
-            _connection = connection;
         }
 
-        public string FirmwareChecksum => _status.FirmwareChecksum;
+        public string FirmwareChecksum => Status.FirmwareChecksum;
 
         /// <summary>
         /// The firmware date, or DateTime.MinValue when the record holds none.
         /// </summary>
-        public DateTime FirmwareDate => DateTime.TryParse(_status.FirmwareDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : DateTime.MinValue;
+        public DateTime FirmwareDate => DateTime.TryParse(Status.FirmwareDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : DateTime.MinValue;
 
         /// <summary>
         /// The four version characters: "3.05" as written, or "0305" as major and minor pairs.
@@ -31,7 +27,7 @@ namespace PrinterLibrary.Modules
         {
             get
             {
-                var text = _status.FirmwareVersion;
+                var text = Status.FirmwareVersion;
                 if (Version.TryParse(text, out var version)) return version;
                 if (text.Length == 4 && int.TryParse(text.Substring(0, 2), out var major) && int.TryParse(text.Substring(2, 2), out var minor))
                     return new Version(major, minor);
@@ -39,6 +35,6 @@ namespace PrinterLibrary.Modules
             }
         }
 
-        public int PgaVersion => _status.PgaVersion;
+        public int PgaVersion => Status.PgaVersion;
     }
 }

@@ -3,39 +3,35 @@ namespace PrinterLibrary.Modules
     /// <summary>
     /// Label feed: sensor and present modes, paper sensor calibration and feeding a label.
     /// </summary>
-    public class LabelFeed
+    public class LabelFeed : PrinterModule<ILabelFeedStatus>
     {
-        private readonly ILabelFeedStatus _status;
-        private readonly IPrinterConnection _connection;
-
         public LabelFeed(ILabelFeedStatus status, IPrinterConnection connection)
+            : base(status, connection)
         {
-            _status = status;
-            _connection = connection;
         }
 
-        public bool IsCutterModel => _status.IsCutterModel;
-        public PresentMode PresentMode => _status.PresentMode;
-        public TOFSensorType TOFSensorMode => _status.TOFSensorMode;
+        public bool IsCutterModel => Status.IsCutterModel;
+        public PresentMode PresentMode => Status.PresentMode;
+        public TOFSensorType TOFSensorMode => Status.TOFSensorMode;
 
         public bool CalibratePaperOut()
         {
-            return _connection.Send(_status.PaperOutCalibrationCommand);
+            return Connection.Send(Status.PaperOutCalibrationCommand);
         }
 
         public bool FeedPaper()
         {
-            return _connection.Send(_status.FeedPaperCommand);
+            return Connection.Send(Status.FeedPaperCommand);
         }
 
         public bool SetPresentMode(PresentMode mode)
         {
-            return _connection.Send(_status.SetPresentModeCommand(mode));
+            return Connection.Send(Status.SetPresentModeCommand(mode));
         }
 
         public bool SetTOFSensorMode(TOFSensorType mode)
         {
-            return _connection.Send(_status.SetTOFModeCommand(mode));
+            return Connection.Send(Status.SetTOFModeCommand(mode));
         }
     }
 }

@@ -3,30 +3,26 @@ namespace PrinterLibrary.Modules
     /// <summary>
     /// The continuous-feed loop and its sensor calibration.
     /// </summary>
-    public class LoopFeed
+    public class LoopFeed : PrinterModule<ILoopFeedStatus>
     {
-        private readonly ILoopFeedStatus _status;
-        private readonly IPrinterConnection _connection;
-
         public LoopFeed(ILoopFeedStatus status, IPrinterConnection connection)
+            : base(status, connection)
         {
-            _status = status;
-            _connection = connection;
         }
 
-        public byte MaxLoopCalibration => _status.MaxLoopCalibration;
-        public byte MidLoopCalibration => _status.MidLoopCalibration;
-        public byte MinLoopCalibration => _status.MinLoopCalibration;
-        public bool EnableLoopCreation => _status.LoopCreationEnabled;
+        public byte MaxLoopCalibration => Status.MaxLoopCalibration;
+        public byte MidLoopCalibration => Status.MidLoopCalibration;
+        public byte MinLoopCalibration => Status.MinLoopCalibration;
+        public bool EnableLoopCreation => Status.LoopCreationEnabled;
 
         public bool SetEnableLoopCreation(bool enable)
         {
-            return _connection.Send(_status.SetLoopCreationCommand(enable));
+            return Connection.Send(Status.SetLoopCreationCommand(enable));
         }
 
         public bool CalibrateLoop()
         {
-            return _connection.Send(_status.LoopCalibrationCommand);
+            return Connection.Send(Status.LoopCalibrationCommand);
         }
     }
 }

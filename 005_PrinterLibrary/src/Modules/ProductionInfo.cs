@@ -3,29 +3,25 @@ namespace PrinterLibrary.Modules
     /// <summary>
     /// Production tests and feed corrections.
     /// </summary>
-    public class ProductionInfo
+    public class ProductionInfo : PrinterModule<IProductionStatus>
     {
-        private readonly IProductionStatus _status;
-        private readonly IPrinterConnection _connection;
-
         public ProductionInfo(IProductionStatus status, IPrinterConnection connection)
+            : base(status, connection)
         {
-            _status = status;
-            _connection = connection;
         }
 
-        public byte AverageSpeed => _status.AverageSpeed;
-        public sbyte FrhhHorizontal => _status.FrhhHorizontal;
-        public sbyte FrhhVertical => _status.FrhhVertical;
+        public byte AverageSpeed => Status.AverageSpeed;
+        public sbyte FrhhHorizontal => Status.FrhhHorizontal;
+        public sbyte FrhhVertical => Status.FrhhVertical;
 
         public bool SetHorizontalFrhh(sbyte value)
         {
-            return _connection.Send(_status.SetHorizontalFrhhCommand(value));
+            return Connection.Send(Status.SetHorizontalFrhhCommand(value));
         }
 
         public bool SetVerticalFrhh(sbyte value)
         {
-            return _connection.Send(_status.SetVerticalFrhhCommand(value));
+            return Connection.Send(Status.SetVerticalFrhhCommand(value));
         }
     }
 }

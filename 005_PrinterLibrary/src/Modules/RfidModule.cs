@@ -40,17 +40,14 @@ namespace PrinterLibrary.Modules
     /// text, such as "FS?" or "WR=Data,0,-1,4869", and the encoder answers in ASCII: a value, a
     /// comma-separated list of tags, "OK" or "ERR".
     /// </summary>
-    public class RfidModule : IRfidModule
+    public class RfidModule : PrinterModule<IRfidStatus>, IRfidModule
     {
         private const int MaxReplyLength = 512;
         private static readonly byte[] CommandPrefix = { 0x1b, 0x2a, 0x72 };
-        private readonly IRfidStatus _status;
-        private readonly IPrinterConnection _connection;
 
         public RfidModule(IRfidStatus status, IPrinterConnection connection)
+            : base(status, connection)
         {
-            _status = status;
-            _connection = connection;
         }
 
         public double AntennaPosition => double.Parse(Ask("AP?"), CultureInfo.InvariantCulture);
@@ -141,7 +138,7 @@ namespace PrinterLibrary.Modules
 
         private string Ask(string command)
         {
-            var reply = _connection.Request(CommandPrefix.Concat(Encoding.ASCII.GetBytes(command)).ToArray(), MaxReplyLength);
+            var reply = Connection.Request(CommandPrefix.Concat(Encoding.ASCII.GetBytes(command)).ToArray(), MaxReplyLength);
             if (reply == null)
                 throw new ConnectionErrorException($"The printer did not answer the RFID command {command}.");
             return Encoding.ASCII.GetString(reply).Trim();

@@ -5,17 +5,13 @@ namespace PrinterLibrary.Modules
     /// <summary>
     /// The interface chip's firmware; its version word holds the major part in the high byte.
     /// </summary>
-    public class STM32Info
+    public class STM32Info : PrinterModule<ISTM32Status>
     {
-        private readonly ISTM32Status _status;
-        private readonly IPrinterConnection _connection;
-
         public STM32Info(ISTM32Status status, IPrinterConnection connection)
+            : base(status, connection)
         {
-            _status = status;
-            _connection = connection;
         }
 
-        public Version FirmwareVersion => new Version(_status.STM32Version >> 8, _status.STM32Version & 0xFF);
+        public Version FirmwareVersion => new Version(Status.STM32Version >> 8, Status.STM32Version & 0xFF);
     }
 }
