@@ -108,11 +108,10 @@ namespace PrintHub.Tests
             Assert.Equal(6, alignment.TopOfFormOffset);
             Assert.Equal(0, _device.SystemPage[0x0D]);
 
-            Thread.Sleep(1600);
-            Assert.Equal(6, _device.SystemPage[0x0D]);
+            Assert.True(SpinWait.SpinUntil(() => _device.SystemPage[0x0D] == 6, 20000));
             Assert.Single(_device.Commands, c => c[2] == 0x00 && c[3] == 0x0D);
-            printer.UpdateStatus();
-            Assert.Equal("All changes saved", alignment.ChangesSavedState);
+            // The aggregator clears its pending value just after the command returns.
+            Assert.True(SpinWait.SpinUntil(() => { printer.UpdateStatus(); return alignment.ChangesSavedState == "All changes saved"; }, 20000));
             Assert.Equal(6, alignment.TopOfFormOffset);
 
             alignment.ScanEdgesEnabled = true;

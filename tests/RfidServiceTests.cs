@@ -154,7 +154,7 @@ namespace PrintHub.Tests
         private static void RunReadWriteTest(RfidViewModel tab)
         {
             tab.StartReadWriteTestCommand.Execute(null);
-            Thread.Sleep(700);
+            WaitUntil(() => tab.ReadTestSuccesses + tab.ReadTestFailures > 0);
             tab.StopReadWriteTestCommand.Execute(null);
             WaitUntil(() => !tab.ReadTestExecuting);
         }
