@@ -13,6 +13,9 @@ using PrintHub.ViewModel.Tabs;
 using StandIns;
 using Xunit;
 
+// The tracer, the settings and the updater's file are shared by the whole process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PrintHub.Tests
 {
     /// <summary>
