@@ -92,13 +92,13 @@ namespace ElreVel.Logging
             }
         }
 
-        public void Info(string message) => Write(TraceEventType.Information, message);
+        public void Info(string message) => LogInfo(message);
 
         public void Verbose(string message) => Write(TraceEventType.Verbose, message);
 
         public void Warning(string message) => Write(TraceEventType.Warning, message);
 
-        public void Error(string message) => Write(TraceEventType.Error, message);
+        public void Error(string message) => LogError(message);
 
         /// <summary>
         /// Log a message at the given level

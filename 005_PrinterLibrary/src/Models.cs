@@ -64,11 +64,16 @@ namespace PrinterLibrary
     {
         private static readonly RegistryId TorlafenVendor = RegistryId.FromVendor(Vendor.Torlafen);
 
-        public static PrinterRegistration<IP60> IP60 { get; } = new PrinterRegistration<IP60>((name, connection) => new IP60(name, connection), PrinterLibrary.IP60.DefaultDriver, TorlafenVendor, RegistryId.FromString("0037"));
+        /// <summary>
+        /// The product id all these models share with the LX910 (its PID).
+        /// </summary>
+        private static readonly RegistryId LabelProduct = RegistryId.FromString("0037");
 
-        public static PrinterRegistration<LX500> LX500 { get; } = new PrinterRegistration<LX500>((name, connection) => new LX500(name, connection), PrinterLibrary.LX500.DefaultDriver, TorlafenVendor, RegistryId.FromString("0037"));
+        public static PrinterRegistration<IP60> IP60 { get; } = new PrinterRegistration<IP60>((name, connection) => new IP60(name, connection), PrinterLibrary.IP60.DefaultDriver, TorlafenVendor, LabelProduct);
 
-        public static PrinterRegistration<LX910> LX910 { get; } = new PrinterRegistration<LX910>((name, connection) => new LX910(name, connection), new DriverInfo(PrinterLibrary.LX910.LX910DriverName, PrinterLibrary.LX910.LX910PrinterDriverDll, PrinterLibrary.LX910.LX910DriverIniFile), TorlafenVendor, RegistryId.FromString("0037"));
+        public static PrinterRegistration<LX500> LX500 { get; } = new PrinterRegistration<LX500>((name, connection) => new LX500(name, connection), PrinterLibrary.LX500.DefaultDriver, TorlafenVendor, LabelProduct);
+
+        public static PrinterRegistration<LX910> LX910 { get; } = new PrinterRegistration<LX910>((name, connection) => new LX910(name, connection), new DriverInfo(PrinterLibrary.LX910.LX910DriverName, PrinterLibrary.LX910.LX910PrinterDriverDll, PrinterLibrary.LX910.LX910DriverIniFile), TorlafenVendor, LabelProduct);
 
         /// <summary>
         /// The RX500, found by its RFID driver, or by the LX500 driver it can also be installed
@@ -77,7 +82,7 @@ namespace PrinterLibrary
         public static PrinterRegistration<RX500> RX500(bool rfidDriver)
         {
             return new PrinterRegistration<RX500>((name, connection) => new RX500(name, connection),
-                rfidDriver ? PrinterLibrary.RX500.DefaultDriver : PrinterLibrary.LX500.DefaultDriver, TorlafenVendor, RegistryId.FromString("0037"));
+                rfidDriver ? PrinterLibrary.RX500.DefaultDriver : PrinterLibrary.LX500.DefaultDriver, TorlafenVendor, LabelProduct);
         }
     }
 }

@@ -101,7 +101,7 @@ namespace PrinterLibrary
 
         public PrinterStatistics Statistics { get; }
 
-        public string USBSerialNumber => InternalStatus.Usb.TrimEnd('\0', ' ');
+        public string USBSerialNumber => DeviceInfo.GetDeviceSerialNumber();
 
         public virtual string VID => RegistryId.FromVendor(Vendor.Torlafen).ToString();
 
@@ -170,7 +170,7 @@ namespace PrinterLibrary
 
         public bool ResetToFactoryDefaults()
         {
-            return Connection.Send(InternalStatus.ResetFactoryDefaultCommand);
+            return DeviceInfo.ResetToFactoryDefaults();
         }
 
         public bool SendRawFile(string fileLocation, string jobName = "")
