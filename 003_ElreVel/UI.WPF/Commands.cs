@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using ElreVel.UI.WPF.MVVM;
 
 namespace ElreVel.UI.WPF.Command
 {
@@ -30,9 +31,14 @@ namespace ElreVel.UI.WPF.Command
             _execute(parameter);
         }
 
+        /// <summary>
+        /// Raises CanExecuteChanged on the UI thread, where the controls that listen to it live,
+        /// or at once where there is no application.
+        /// </summary>
         public void RaiseCanExecuteChanged()
         {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            if (CanExecuteChanged != null)
+                new TemplatedInteractionService().Dispatch(() => CanExecuteChanged?.Invoke(this, EventArgs.Empty));
         }
     }
 

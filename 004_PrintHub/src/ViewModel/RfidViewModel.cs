@@ -404,6 +404,11 @@ namespace PrintHub.ViewModel
             // iteration and its 500 ms pause.
             StopTest = true;
         }
+
+        public override string ToString()
+        {
+            return "RFID";
+        }
     }
 
 }
