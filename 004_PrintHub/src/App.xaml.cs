@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using ElreVel.Logging;
@@ -68,6 +70,7 @@ namespace PrintHub
                 .FirstOrDefault(m => m != StartupMode.Normal);
             Trace.Info($"Starting PrintHub. Mode: {mode}");
             var bootedFromPrinting = mode == StartupMode.Print || mode == StartupMode.PrintFailNoCartridge;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo(Settings.Default.Language);
             // The view model turns on RFID encoding in the driver of each RFID printer it finds,
             // which is all the RegisterIniValues mode is for.
             var viewModel = new PrinterCollectionViewModel(PrinterManager.Instance, Oem, bootedFromPrinting, Settings.Default.LaunchMinimizedDuringPrint);
@@ -77,6 +80,7 @@ namespace PrintHub
                 return;
             }
 
+            viewModel.OnlineOnly = Settings.Default.OnlineOnly;
             var window = new PrinterCollectionview { DataContext = viewModel };
             Settings.Default.WindowConfig.ApplyTo(window);
             window.Loaded += (sender, args) => viewModel.BeginCommand.Execute(null);
