@@ -62,12 +62,22 @@ namespace PrintHub.Tests
         }
 
         [Fact]
-        public void RfidMessageWritesTheTagAndProceeds()
+        public void MessageLoopWritesTheTagThenServesTheNextSession()
         {
             var printer = NewRfidPrinter(calibrated: true);
-            var reply = RoundTrip(printer, "<RFID>,Printer=RFID,HexData=3008ABCD,StartByte=0", new ScriptedInteraction());
-            Assert.Equal("LM_Proceed", reply);
-            Assert.Equal("3008ABCD", _device.TagData(Segment.Data));
+            using (var server = new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte))
+            {
+                var connection = new LanguageMonitorConnection(new NamedPipeServerWrapper(server));
+                var loop = new MessageLoop(connection, new CommandParser(new TorlafenPrinterCollection(new[] { printer })), new ScriptedInteraction());
+                loop.Start();
+                Assert.Equal("LM_Proceed", LanguageMonitorClient.SendLine("<RFID>,Printer=RFID,HexData=3008ABCD,StartByte=0", _pipeName));
+                Assert.Equal("3008ABCD", _device.TagData(Segment.Data));
+                var second = Task.Run(() => LanguageMonitorClient.SendLine("<TEST>", _pipeName));
+                Assert.True(second.Wait(20000));
+                Assert.Equal("LM_Proceed", second.Result);
+                loop.Stop();
+                Assert.False(loop.IsRunning);
+            }
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 // STAND-IN: the Language Monitor as a program: LanguageMonitor "<RFID>,Printer=...,HexData=..."
-// sends that line to a running hub and prints its reply.
+// sends that line to a running hub, prints its reply and ends the session with LM_ClosePipe.
 using System;
 
 namespace StandIns
