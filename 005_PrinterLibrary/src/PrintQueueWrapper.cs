@@ -29,13 +29,14 @@ namespace PrinterLibrary
         }
 
         /// <summary>
-        /// The jobs in the queue, oldest first.
+        /// The print jobs in the queue, oldest first; the hub's own command documents are left out.
         /// </summary>
         public IList<Statistics.ActivePrintJob> GetJobs()
         {
             using (var queue = OpenQueue())
             {
                 return queue.GetPrintJobInfoCollection()
+                    .Where(info => info.Name != WindowsPrinterBridge.CommandDocumentName)
                     .Select(info => new Statistics.ActivePrintJob(info.JobIdentifier, CancelJob)
                     {
                         JobName = info.Name,

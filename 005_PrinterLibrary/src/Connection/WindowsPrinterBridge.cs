@@ -36,6 +36,11 @@ namespace PrinterLibrary
         private const int PRINTER_ENUM_LOCAL = 0x2;
         private const int PRINTER_ENUM_CONNECTIONS = 0x4;
 
+        /// <summary>
+        /// The name of the raw documents that carry the hub's own status requests and commands.
+        /// </summary>
+        public const string CommandDocumentName = "PrintHub command";
+
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         private class DOCINFO
         {
@@ -122,7 +127,8 @@ namespace PrinterLibrary
         }
 
         /// <summary>
-        /// The folder that holds the printer driver files.
+        /// The folder that holds the installed printer driver files: the "3" subfolder of the
+        /// spooler's driver directory.
         /// </summary>
         public static string DriverDirectory
         {
@@ -131,7 +137,7 @@ namespace PrinterLibrary
                 var directory = new StringBuilder(260);
                 if (!GetPrinterDriverDirectory(null, null, 1, directory, directory.Capacity * 2, out _))
                     throw new Win32Exception(Marshal.GetLastWin32Error());
-                return directory.ToString();
+                return Path.Combine(directory.ToString(), "3");
             }
         }
 
@@ -172,7 +178,7 @@ namespace PrinterLibrary
                 return null;
             try
             {
-                if (!WriteDocument(printer, command, "PrintHub command"))
+                if (!WriteDocument(printer, command, CommandDocumentName))
                     return null;
                 if (maxReplyLength == 0)
                     return new byte[0];
