@@ -174,10 +174,11 @@ namespace PrintHub.Tests
         }
 
         [Fact]
-        public void OptionsWriteSettingsAndSupportReportHoldsLogAndSettings()
+        public void OptionsSaveAndReadBackAndSupportReportHoldsEachEntryOnce()
         {
             var interaction = new TestInteraction { Answer = false };
             var options = new ApplicationOptionsViewModel(interaction);
+            Assert.Contains(options.Languages, culture => culture.Name == "en-US");
             Assert.Equal(UpdateState.UpdaterMissing, options.LastUpdateState);
             options.CheckForBetaUpdates = true;
             Assert.False(Settings.Default.BetaUpdates);
@@ -188,22 +189,34 @@ namespace PrintHub.Tests
             Assert.True(Settings.Default.BetaUpdates);
             Assert.Equal(TimeSpan.FromDays(3), Settings.Default.UpdateCheckSpan);
             Assert.False(Settings.Default.ShutDownAfterPrinting);
-
-            var dir = Path.Combine(Path.GetTempPath(), "printhub-tests", Guid.NewGuid().ToString("N"));
-            var logs = Path.Combine(dir, "logs") + Path.DirectorySeparatorChar;
-            ElreVel.Logging.TracerST.Instance.SetupTraceSource("SupportTest", logs, "PrintHub.log");
-            ElreVel.Logging.TracerST.Instance.Info("support log line");
-            SupportReport.LogFolder = logs;
-            options.GenerateReport(dir, "Support.zip");
-
-            using (var zip = ZipFile.OpenRead(Path.Combine(dir, "Support.zip")))
+            options.CommitChanges();
+            try
             {
-                Assert.Contains("support log line", Read(zip, "PrintHub.log"));
-                Assert.Contains("UpdateCheckSpan: 3.00:00:00", Read(zip, "Settings.txt"));
-                Assert.Null(zip.GetEntry("Crash.txt"));
+                Settings.Default.Reload();
+                Assert.True(options.CheckForBetaUpdates);
+                Assert.Equal(3, options.DaysBetweenUpdates);
+
+                var dir = Path.Combine(Path.GetTempPath(), "printhub-tests", Guid.NewGuid().ToString("N"));
+                var logs = Path.Combine(dir, "logs") + Path.DirectorySeparatorChar;
+                ElreVel.Logging.TracerST.Instance.SetupTraceSource("SupportTest", logs, "PrintHub.log");
+                ElreVel.Logging.TracerST.Instance.Info("support log line");
+                SupportReport.LogFolder = logs;
+                options.GenerateReport(dir, "Support.zip");
+                options.GenerateReport(dir, "Support.zip");
+
+                using (var zip = ZipFile.OpenRead(Path.Combine(dir, "Support.zip")))
+                {
+                    Assert.Equal(new[] { "PrintHub.log", "Settings.txt" }, zip.Entries.Select(entry => entry.FullName).OrderBy(name => name));
+                    Assert.Contains("support log line", Read(zip, "PrintHub.log"));
+                    Assert.Contains("UpdateCheckSpan: 3.00:00:00", Read(zip, "Settings.txt"));
+                    Assert.Null(zip.GetEntry("Crash.txt"));
+                }
+                Assert.Equal(dir, Settings.Default.SaveLocations.SupportReportLocation);
             }
-            Assert.Equal(dir, Settings.Default.SaveLocations.SupportReportLocation);
-            Settings.Default.Reload();
+            finally
+            {
+                Settings.Default.Reset();
+            }
         }
 
         [Fact]

@@ -22,7 +22,9 @@ namespace PrintHub.Model
         public static void SaveReport(string directory, string fileName, DateTime time, CrashReportViewModel crash)
         {
             var path = Path.Combine(directory, fileName);
-            using (var zip = ZipFile.Open(path, File.Exists(path) ? ZipArchiveMode.Update : ZipArchiveMode.Create))
+            // A report saved over an existing one replaces it.
+            File.Delete(path);
+            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
             {
                 if (LogFolder != null && Directory.Exists(LogFolder))
                 {
