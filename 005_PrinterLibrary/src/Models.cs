@@ -75,14 +75,18 @@ namespace PrinterLibrary
 
         public static PrinterRegistration<LX910> LX910 { get; } = new PrinterRegistration<LX910>((name, connection) => new LX910(name, connection), new DriverInfo(PrinterLibrary.LX910.LX910DriverName, PrinterLibrary.LX910.LX910PrinterDriverDll, PrinterLibrary.LX910.LX910DriverIniFile), TorlafenVendor, LabelProduct);
 
+        private static readonly PrinterRegistration<RX500> RX500ByRfidDriver = new PrinterRegistration<RX500>((name, connection) => new RX500(name, connection), PrinterLibrary.RX500.DefaultDriver, TorlafenVendor, LabelProduct);
+
+        private static readonly PrinterRegistration<RX500> RX500ByLX500Driver = new PrinterRegistration<RX500>((name, connection) => new RX500(name, connection), PrinterLibrary.LX500.DefaultDriver, TorlafenVendor, LabelProduct);
+
         /// <summary>
         /// The RX500, found by its RFID driver, or by the LX500 driver it can also be installed
-        /// with when rfidDriver is false.
+        /// with when rfidDriver is false. Each argument has one registration, so adding it as a
+        /// subtype again changes nothing.
         /// </summary>
         public static PrinterRegistration<RX500> RX500(bool rfidDriver)
         {
-            return new PrinterRegistration<RX500>((name, connection) => new RX500(name, connection),
-                rfidDriver ? PrinterLibrary.RX500.DefaultDriver : PrinterLibrary.LX500.DefaultDriver, TorlafenVendor, LabelProduct);
+            return rfidDriver ? RX500ByRfidDriver : RX500ByLX500Driver;
         }
     }
 }

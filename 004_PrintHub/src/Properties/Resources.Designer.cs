@@ -155,12 +155,6 @@ namespace PrintHub.Properties {
             }
         }
         
-        internal static string Tools {
-            get {
-                return ResourceManager.GetString("Tools", resourceCulture);
-            }
-        }
-        
         internal static string Unknown {
             get {
                 return ResourceManager.GetString("Unknown", resourceCulture);

@@ -55,7 +55,7 @@ namespace PrintHub.Views
             }
 
             // Both alignment modes share one template.
-            if (item is PrintAlignmentViewModel || item is PrintAlignmentViewModel)
+            if (item is PrintAlignmentViewModel)
             {
                 return element.FindResource("PrintAlignment") as DataTemplate;
             }

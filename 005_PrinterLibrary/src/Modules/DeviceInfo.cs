@@ -1,9 +1,7 @@
-using System.IO;
-
 namespace PrinterLibrary.Modules
 {
     /// <summary>
-    /// What the printer tells of itself: model, OEM, counters and serial number.
+    /// What the printer tells of itself: its serial number, and the factory reset.
     /// </summary>
     public class DeviceInfo : PrinterModule<IPrinterStatus>
     {
@@ -11,12 +9,6 @@ namespace PrinterLibrary.Modules
             : base(status, connection)
         {
         }
-
-        public byte AmbientTemperature => Status.AmbientTemperature;
-        public byte ModelNumber => Status.ModelNumber;
-        public byte OEM => Status.OEM;
-        public int RecordNumber => Status.RecordNumber;
-        public uint TotalPrints => ((IDeviceInfoStatus)Status).TotalPrints;
 
         public string GetDeviceSerialNumber()
         {
@@ -26,11 +18,6 @@ namespace PrinterLibrary.Modules
         public bool ResetToFactoryDefaults()
         {
             return Connection.Send(Status.ResetFactoryDefaultCommand);
-        }
-
-        public void WriteStatusData(TextWriter writer)
-        {
-            Status.WriteStatusData(writer);
         }
     }
 }

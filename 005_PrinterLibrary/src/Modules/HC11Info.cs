@@ -13,8 +13,6 @@ namespace PrinterLibrary.Modules
         {
         }
 
-        public string FirmwareChecksum => Status.FirmwareChecksum;
-
         /// <summary>
         /// The firmware date, or DateTime.MinValue when the record holds none.
         /// </summary>

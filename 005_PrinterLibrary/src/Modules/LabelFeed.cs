@@ -10,7 +10,6 @@ namespace PrinterLibrary.Modules
         {
         }
 
-        public bool IsCutterModel => Status.IsCutterModel;
         public PresentMode PresentMode => Status.PresentMode;
         public TOFSensorType TOFSensorMode => Status.TOFSensorMode;
 

@@ -1,7 +1,7 @@
 namespace PrinterLibrary.Modules
 {
     /// <summary>
-    /// The continuous-feed loop and its sensor calibration.
+    /// The continuous-feed loop.
     /// </summary>
     public class LoopFeed : PrinterModule<ILoopFeedStatus>
     {
@@ -10,19 +10,11 @@ namespace PrinterLibrary.Modules
         {
         }
 
-        public byte MaxLoopCalibration => Status.MaxLoopCalibration;
-        public byte MidLoopCalibration => Status.MidLoopCalibration;
-        public byte MinLoopCalibration => Status.MinLoopCalibration;
         public bool EnableLoopCreation => Status.LoopCreationEnabled;
 
         public bool SetEnableLoopCreation(bool enable)
         {
             return Connection.Send(Status.SetLoopCreationCommand(enable));
-        }
-
-        public bool CalibrateLoop()
-        {
-            return Connection.Send(Status.LoopCalibrationCommand);
         }
     }
 }

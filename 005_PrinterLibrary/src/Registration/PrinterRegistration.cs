@@ -34,16 +34,6 @@ namespace PrinterLibrary
             return new RegistryId(vendor.ToString());
         }
 
-        public override bool Equals(object obj)
-        {
-            return obj is RegistryId other && other._value == _value;
-        }
-
-        public override int GetHashCode()
-        {
-            return _value.GetHashCode();
-        }
-
         public override string ToString()
         {
             return _value;

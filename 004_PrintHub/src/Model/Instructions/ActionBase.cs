@@ -12,7 +12,6 @@ namespace PrintHub.Model.Instructions
     {
         private readonly FailableAction _action;
         private readonly Condition _actionPossible;
-        private bool? _succeeded;
 
         protected ActionBase(string actionName, FailableAction action, Condition actionPossible)
         {
@@ -36,27 +35,13 @@ namespace PrintHub.Model.Instructions
         public bool IsPossible => _actionPossible == null || _actionPossible();
 
         /// <summary>
-        /// Whether the last run succeeded, or null before the action ran.
-        /// </summary>
-        public bool? Succeeded
-        {
-            get => _succeeded;
-            private set
-            {
-                _succeeded = value;
-                OnPropertyChanged(nameof(Succeeded));
-            }
-        }
-
-        /// <summary>
         /// The step that shows this action.
         /// </summary>
         public InstructionStep Step { get; internal set; }
 
         public virtual bool Execute()
         {
-            Succeeded = _action == null || _action();
-            return Succeeded == true;
+            return _action == null || _action();
         }
 
         /// <summary>

@@ -20,13 +20,8 @@ namespace PrintHub.ViewModel.Tabs
             {
                 OnPropertyChanged(nameof(SensorMode));
                 OnPropertyChanged(nameof(PresentMode));
-                OnPropertyChanged(nameof(CantSendCommands));
             };
         }
-
-        public bool CantSendCommands => !Printer.CanSendCommands;
-
-        public bool IsCutterModel => Printer.LabelFeed.IsCutterModel;
 
         public PresentMode PresentMode
         {
