@@ -33,7 +33,7 @@ namespace ElreVel.UI.WPF.Command
 
         /// <summary>
         /// Raises CanExecuteChanged on the UI thread, where the controls that listen to it live,
-        /// or at once where there is no application.
+        /// or at once where there is no application. Nothing is dispatched while none listens.
         /// </summary>
         public void RaiseCanExecuteChanged()
         {
