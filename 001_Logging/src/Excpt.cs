@@ -25,9 +25,9 @@ namespace ElreVel.Logging
             trace.LogError(message);
 
             // Frame 2 is one step further up the stack, giving the caller of that method as extra
-            // context.
+            // context; a thread's outermost method has none.
             var previousCall = String.Format("Previous call: {0}()",
-                new StackTrace().GetFrame(2).GetMethod().Name);
+                new StackTrace().GetFrame(2)?.GetMethod().Name);
             trace.LogError(previousCall);
         }
     }

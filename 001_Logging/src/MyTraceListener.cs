@@ -124,9 +124,10 @@ namespace ElreVel.Logging
                 }
                 else
                 {
-                    // Without zipping, only the name is built and nothing is copied, so the
-                    // contents are lost when the file is truncated below.
+                    // Without zipping, the log is copied under the archive name; a copy that
+                    // fails leaves the log untruncated.
                     archiveName += ".log";
+                    File.Copy(logFile.FullName, archiveName);
                 }
 
                 // Clear out the current log, but do not delete it, because we will have 

@@ -141,7 +141,9 @@ namespace ElreVel.Logging
         /// <param name="sFileIn">File name</param>
         public void SetupTraceSource(string sTraceIn, string sPathIn, string sFileIn)
         {
-            // Calling this again replaces the source, and the previous listener is not closed.
+            // Calling this again replaces the source, after closing the previous one and its
+            // listener.
+            _trace?.Close();
             _trace = new TraceSource(sTraceIn)
             {
                 Switch = new SourceSwitch("mySwitch") { Level = SourceLevels.Verbose }
