@@ -90,6 +90,28 @@ namespace PrintHub.Tests
             Assert.Same(kept, list[0]);
         }
 
+        private class Document : ISave
+        {
+            public int Saves;
+            public void Save() => Saves++;
+        }
+
+        [Fact]
+        public void AutosaveSavesTheSaveObjectWhenTheTimerFires()
+        {
+            var document = new Document();
+            var autosave = new AutosaveTimer();
+            autosave.UpdateSaveObject(document);
+            // The minute between saves is shortened for the test.
+            ((System.Timers.Timer)typeof(AutosaveTimer).GetField("_timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(autosave)).Interval = 50;
+            var saved = new System.Threading.ManualResetEventSlim();
+            autosave.Saved += (s, e) => saved.Set();
+            autosave.Start();
+            Assert.True(saved.Wait(20000));
+            autosave.Stop();
+            Assert.True(document.Saves > 0);
+        }
+
         [Fact]
         public void EndianSwapsByteOrder()
         {

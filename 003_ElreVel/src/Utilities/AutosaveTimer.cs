@@ -38,8 +38,9 @@ namespace ElreVel.Utilities
             {
                 Saving?.Invoke(this, new EventArgs());
                 // This runs on the timer thread, so saveAction must not touch UI controls
-                // directly.
-                saveAction();
+                // directly. Without a save action the save object is saved.
+                if (saveAction != null) saveAction();
+                else _saveObject?.Save();
                 _timer.Start();
                 Saved?.Invoke(this, new EventArgs());
             }
