@@ -43,6 +43,11 @@ namespace PrintHub.Tests
             Assert.Equal(new Version(1, 2), printer.STM32.FirmwareVersion);
             Assert.Equal(30, printer.Cartridge.SecondsBetweenMaintenanceSpits);
             Assert.False(printer.PrinterOffline);
+            Assert.Equal(MediaStatus.PaperAtTOF, printer.MediaStatus);
+
+            _device.Spits = 8000000000;
+            printer.UpdateStatus();
+            Assert.Equal(8000000000UL, ((IStatisticStatus)printer.InternalStatus).CyanSpitsUsed);
         }
 
         [Fact]

@@ -139,9 +139,9 @@ namespace PrinterLibrary
             {
                 switch (_lastStatus.MediaStatus)
                 {
-                    case MediaStatusLX910.PaperIn: return MediaStatus.PaperIn;
-                    case MediaStatusLX910.PaperAtTOF: return MediaStatus.PaperAtTOF;
-                    case MediaStatusLX910.PaperPresented: return MediaStatus.PaperAtPresent;
+                    case var flags when flags.HasFlag(MediaStatusLX910.PaperPresented): return MediaStatus.PaperAtPresent;
+                    case var flags when flags.HasFlag(MediaStatusLX910.PaperAtTOF): return MediaStatus.PaperAtTOF;
+                    case var flags when flags.HasFlag(MediaStatusLX910.PaperIn): return MediaStatus.PaperIn;
                     default: return MediaStatus.Unknown;
                 }
             }
@@ -258,7 +258,7 @@ namespace PrinterLibrary
             {
                 // The raw counter counts in groups of 4, so a stored value of 1000 reports 4000
                 // spits.
-                get { return _lx910Status.CyanMonoSpits * 4; }
+                get { return (ulong)_lx910Status.CyanMonoSpits * 4; }
             }
             public byte[] ErrorBits
             {
@@ -367,7 +367,7 @@ namespace PrinterLibrary
             }
             public ulong MagentaSpitsUsed
             {
-                get { return _lx910Status.MagentaSpits * 4; }
+                get { return (ulong)_lx910Status.MagentaSpits * 4; }
             }
             public byte MaxLoopCalibration
             {
@@ -536,7 +536,7 @@ namespace PrinterLibrary
 
             public ulong YellowSpitsUsed
             {
-                get { return _lx910Status.YellowSpits * 4; }
+                get { return (ulong)_lx910Status.YellowSpits * 4; }
             }
 
             internal CartridgeStatus CartridgeStatus

@@ -44,7 +44,7 @@ namespace StandIns
         public byte[] SystemPage { get; private set; }
         public string UsbSerial { get; private set; } = "001";
         public uint TotalPrints { get; private set; } = 1000;
-        public ulong Spits { get; private set; } = 40000000;
+        public ulong Spits { get; set; } = 40000000;
         public string FirmwareVersionDate { get; set; } = "0305 12/01/2025 ";
         public ushort STM32Version { get; set; } = 0x0102;
         public bool PaperOutCalibrated { get; private set; }

@@ -205,7 +205,9 @@ namespace PrinterLibrary.Statistics {
       // If we see a drop in the counters, handle it
       if (Status.CyanSpitsUsed < _lastCyanSpits ||
           Status.MagentaSpitsUsed < _lastMagentaSpits ||
-          Status.YellowSpitsUsed < _lastYellowSpits) {
+          Status.YellowSpitsUsed < _lastYellowSpits ||
+          Status.TotalPrints < _lastTotalPrints) {
+        _lastTotalPrints = Status.TotalPrints;
         _lastCyanSpits = Status.CyanSpitsUsed;
         _lastMagentaSpits = Status.MagentaSpitsUsed;
         _lastYellowSpits = Status.YellowSpitsUsed;
