@@ -35,6 +35,19 @@ namespace PrintHub.Tests
             public void ShowViewModelAsWindow(object viewModel) { }
         }
 
+        /// <summary>
+        /// Hands the loop its messages one by one and keeps its responses.
+        /// </summary>
+        private class ScriptedConnection : ILangMonComm
+        {
+            private readonly Queue<string> _messages;
+            public ScriptedConnection(params string[] messages) { _messages = new Queue<string>(messages); }
+            public List<string> Responses { get; } = new List<string>();
+            public string GetNextMessage() { lock (_messages) return _messages.Count > 0 ? _messages.Dequeue() : null; }
+            public void SendResponse(string response) { lock (Responses) Responses.Add(response); }
+            public void Disconnect() { }
+        }
+
         private readonly StandInPrinter _device = new StandInPrinter();
         private readonly string _pipeName = "PrintHubTest" + Guid.NewGuid().ToString("N");
 
@@ -81,6 +94,16 @@ namespace PrintHub.Tests
         }
 
         [Fact]
+        public void MessageLoopGoesOnAfterAFeedPageItCannotServe()
+        {
+            var connection = new ScriptedConnection("LM_FeedPage", "<TEST>");
+            var loop = new MessageLoop(connection, new CommandParser(new TorlafenPrinterCollection()), new ScriptedInteraction());
+            loop.Start();
+            WaitUntil(() => { lock (connection.Responses) return connection.Responses.Contains("LM_Proceed"); });
+            loop.Stop();
+        }
+
+        [Fact]
         public void MissingTagAsksToRetryPrintsTheRejectMarkThenAborts()
         {
             var printer = NewRfidPrinter(calibrated: false);
@@ -113,6 +136,10 @@ namespace PrintHub.Tests
         {
             var printer = NewRfidPrinter(calibrated: false);
             var tab = new RfidViewModel(printer, new ScriptedInteraction());
+            _device.Online = false;
+            tab.StartReadWriteTestCommand.Execute(null);
+            WaitUntil(() => tab.ActionText == "Test failed" && !tab.ReadTestExecuting);
+            _device.Online = true;
             RunReadWriteTest(tab);
             Assert.True(tab.ReadTestFailures > 0);
             Assert.Equal(0, tab.ReadTestSuccesses);
@@ -144,6 +171,8 @@ namespace PrintHub.Tests
             {
                 File.Copy(Path.Combine(AppContext.BaseDirectory, "TorlafenUpdater.sh"), Updater.UpdaterLocation, true);
                 File.SetUnixFileMode(Updater.UpdaterLocation, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+                var workingDirectory = Directory.GetCurrentDirectory();
+                Directory.SetCurrentDirectory(Path.GetTempPath());
                 var log = Path.GetTempFileName();
                 Environment.SetEnvironmentVariable("TORLAFEN_UPDATER_ANSWER", exitCode.ToString());
                 Environment.SetEnvironmentVariable("TORLAFEN_UPDATER_LOG", log);
@@ -155,6 +184,7 @@ namespace PrintHub.Tests
                 }
                 finally
                 {
+                    Directory.SetCurrentDirectory(workingDirectory);
                     File.Delete(Updater.UpdaterLocation);
                 }
                 Assert.Throws<InvalidOperationException>(() => Updater.CheckForUpdates(VersionPriority.Release, "en-US"));

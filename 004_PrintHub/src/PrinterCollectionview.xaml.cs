@@ -84,11 +84,11 @@ namespace PrintHub {
     /// <param name="sender">The sender.</param>
     /// <param name="e">The <see cref="RoutedEventArgs"/> instance containing the event data.</param>
     private void ResolveError_Click(object sender, RoutedEventArgs e) {
-      // Dismissing does not return early; the instructions window below is still built from the
-      // current selection.
+      // A dead error is only dismissed; no instructions window is built for it.
       if(ViewModel.SelectedError == null) {
         // Dismiss the error if it's dead
         ViewModel.DismissError();
+        return;
       }
       // The view model is built from the selected printer and error at the moment of the click.
       InstructionsControl ic = new InstructionsControl {

@@ -30,9 +30,8 @@ namespace PrintHub.Model
         /// </summary>
         public static string UpdaterLocation
         {
-            // Relative path, so it is resolved against the current working directory, not the
-            // folder of the executable.
-            get { return @"..\Torlafen Updater\TorlafenUpdater.exe"; }
+            // Resolved against the folder of the executable, not the current working directory.
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"..\Torlafen Updater\TorlafenUpdater.exe"); }
         }
 
         /// <summary>
@@ -52,7 +51,7 @@ namespace PrintHub.Model
             // The priority is put into the command line through its ToString, so an enum value
             // appears by name; the language is appended unquoted, so a value with spaces splits
             // into more arguments.
-            var res = Process.Start(UpdaterLocation, "-quick version=" + priority + " language=" + language);
+            using var res = Process.Start(UpdaterLocation, "-quick version=" + priority + " language=" + language);
             if (res != null)
             {
                 // Blocks the calling thread until the updater exits, so calling this on the UI

@@ -45,7 +45,8 @@ namespace PrintHub.ViewModel
          NextCommand = new RelayCommand(obj => Next(), obj => HasNext);
          BackCommand = new RelayCommand(obj => Back(), obj => HasBack);
          CloseCommand = new RelayCommand(obj => Close());
-         // The printer holds a reference back to this view model until Close unsubscribes it.
+         // The printer and the set hold a reference back to this view model until Close
+         // unsubscribes it.
          CurrentPrinter.StatusChanged += Printer_StatusChanged;
          Instructions.CurrentStepChanged += Instructions_CurrentStepChanged;
       }
@@ -101,6 +102,7 @@ namespace PrintHub.ViewModel
       private void Close()
       {
          CurrentPrinter.StatusChanged -= Printer_StatusChanged;
+         Instructions.CurrentStepChanged -= Instructions_CurrentStepChanged;
          Controller.IsDone = true;
       }
 
@@ -115,9 +117,8 @@ namespace PrintHub.ViewModel
          NextCommand.RaiseCanExecuteChanged();
          BackCommand.RaiseCanExecuteChanged();
 
-         // HasBack is not raised here, so a binding to it may go stale. BackCommand is refreshed
-         // through RaiseCanExecuteChanged.
          OnPropertyChanged(nameof(CurrentStep));
+         OnPropertyChanged(nameof(HasBack));
          OnPropertyChanged(nameof(HasNext));
          OnPropertyChanged(nameof(HasOK));
          OnPropertyChanged(nameof(HasCancel));

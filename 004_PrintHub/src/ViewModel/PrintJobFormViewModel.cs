@@ -89,9 +89,9 @@ namespace PrintHub.ViewModel
             var fileName = fileDialog.FileName;
             // The chosen folder is remembered before saving. A failed save still updates it.
             Properties.Settings.Default.SaveLocations.CostReportLocation = Path.GetDirectoryName(fileDialog.FileName);
-            // The match is case-sensitive, and an extension not listed is silently ignored. The
+            // The match ignores case, and an extension not listed is silently ignored. The
             // filter never offers ".pdf".
-            switch (Path.GetExtension(fileName))
+            switch (Path.GetExtension(fileName).ToLowerInvariant())
             {
                case ".xps":
                   SaveDocumentAsXps(document, fileName);
@@ -180,15 +180,15 @@ namespace PrintHub.ViewModel
       {
          get
          {
-            // 74.95 is the fallback shown when the job has no printer. The setter has no such
-            // guard.
+            // 74.95 is the fallback shown when the job has no printer. The setter then keeps
+            // nothing.
             return PrintJob.PrinterUsed == null ? 74.95 : PrintJob.PrinterUsed.Cartridge.Cost;
          }
          set
          {
             // Floating-point comparison with a tolerance, so tiny rounding differences do not
             // count as a change.
-            if (Math.Abs(PrintJob.PrinterUsed.Cartridge.Cost - value) > .0001)
+            if (PrintJob.PrinterUsed != null && Math.Abs(PrintJob.PrinterUsed.Cartridge.Cost - value) > .0001)
             {
                _trace.Info($"[CHANGE] Cartridge Cost - old: {UserCartridgeCost} new: {value}");
 
@@ -227,6 +227,8 @@ namespace PrintHub.ViewModel
 
       public void SaveDocumentAsXps(FixedDocument document, string fileName)
       {
+         // An existing file is replaced, not opened as a package.
+         File.Delete(fileName);
          using (var xps = new XpsDocument(fileName, FileAccess.ReadWrite))
             XpsDocument.CreateXpsDocumentWriter(xps).Write(document.DocumentPaginator);
       }

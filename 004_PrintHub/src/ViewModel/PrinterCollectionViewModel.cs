@@ -514,10 +514,13 @@ namespace PrintHub.ViewModel
 
 		public void DismissError()
 		{
-			// SelectedError must be non-null here. The dismissed error stays in the list with the
-			// Ignored priority, and the selection is then recomputed from scratch.
-			this.Trace.Info(string.Format("Ignore Error {0}. Current Priority: {1}", this.SelectedError.Title, this.SelectedError.Priority));
-			this.SelectedError.Priority = ErrorPriority.Ignored;
+			// The dismissed error stays in the list with the Ignored priority, and the selection is
+			// then recomputed from scratch; with no error selected, only the selection is.
+			this.Trace.Info(string.Format("Ignore Error {0}. Current Priority: {1}", this.SelectedError?.Title, this.SelectedError?.Priority));
+			if(this.SelectedError != null)
+			{
+				this.SelectedError.Priority = ErrorPriority.Ignored;
+			}
 			this.UpdateErrorSelection(true);
 		}
 
@@ -560,8 +563,8 @@ namespace PrintHub.ViewModel
 		private void CheckErrorPrinters()
 		{
 			// The index advances only when nothing is removed, because a removal shifts the next
-			// item into slot i. If the dispatcher is null, nothing is removed and this loop does
-			// not end.
+			// item into slot i. If the dispatcher is null, nothing is removed and the index
+			// advances.
 			int i = 0;
 			while(i < this.ErrorPrinters.Count)
 			{
@@ -573,6 +576,10 @@ namespace PrintHub.ViewModel
 					if(dispatcher != null)
 					{
 						dispatcher.Invoke<bool>(() => this.ErrorPrinters.Remove(printer));
+					}
+					else
+					{
+						i++;
 					}
 				}
 				else

@@ -255,6 +255,12 @@ namespace PrintHub.ViewModel
                 ActionText = endMessage;
                 FieldStrength = GetFieldStrength();
             });
+
+            // The run is over once the thread is forgotten, so the guards now read it as ended.
+            CalibrationThread = null;
+            StartReadWriteTestCommand?.RaiseCanExecuteChanged();
+            CalibrateCommand?.RaiseCanExecuteChanged();
+            OpenCalibrationDataCommand?.RaiseCanExecuteChanged();
         }
 
         private void ClearTestResults()
@@ -292,12 +298,23 @@ namespace PrintHub.ViewModel
             ClearTestResultsCommand?.RaiseCanExecuteChanged();
 
             Trace.Info("Move Tag to Rfid Position");
-            // Aborts before any write if the tag cannot be positioned. This exit skips the finally
-            // block and the closing CanExecute refresh.
-            if (!CurrentPrinter.RfidModule.MoveTagToRfidLocation())
+            // Aborts before any write if the tag cannot be positioned, or the printer does not
+            // answer. This exit skips the finally block but ends the test for the guards.
+            var moved = false;
+            try
+            {
+                moved = CurrentPrinter.RfidModule.MoveTagToRfidLocation();
+            }
+            catch (ConnectionErrorException)
+            { }
+            if (!moved)
             {
                 Trace.Warning("Failed to move tag to Rfid Position. Aborting Read/Write test.");
                 Interaction.Dispatch(() => { ActionText = "Test failed"; });
+                ReadTestThread = null;
+                StartReadWriteTestCommand?.RaiseCanExecuteChanged();
+                StopReadWriteTestCommand?.RaiseCanExecuteChanged();
+                ClearTestResultsCommand?.RaiseCanExecuteChanged();
                 return;
             }
 
@@ -372,9 +389,9 @@ namespace PrintHub.ViewModel
                 CurrentPrinter.RfidModule.MoveTagTo(0.0);
             }
 
-            // Raised after the finally block, but the thread may still be alive at this point.
-            // These guards can therefore still show the test as running until the next status
-            // change.
+            // The thread is still alive here, so it is forgotten first and the guards then read
+            // the test as ended.
+            ReadTestThread = null;
             StartReadWriteTestCommand?.RaiseCanExecuteChanged();
             StopReadWriteTestCommand?.RaiseCanExecuteChanged();
             ClearTestResultsCommand?.RaiseCanExecuteChanged();

@@ -63,6 +63,11 @@ namespace PrintHub.Model.Communication
         public string GetNextMessage()
         {
             Trace.Verbose("-- GetNextMessage() --");
+            if (Server == null)
+            {
+                // The pipe could not be created, so no message can come.
+                return null;
+            }
 
             if (!Server.IsConnected)
             {
@@ -105,7 +110,7 @@ namespace PrintHub.Model.Communication
         public void Disconnect()
         {
             Trace.Info("Closing the Langmon connection.");
-            Server.Disconnect();  
+            Server?.Disconnect();  
         }
     }
 }

@@ -276,8 +276,18 @@ namespace PrintHub.Model.Communication
         private void MessageTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             this.MessageTimer.Stop();
-            this.HandleNextCommand();
-            this.MessageTimer.Start();
+            try
+            {
+                this.HandleNextCommand();
+            }
+            finally
+            {
+                // A failed message does not end the loop; a loop stopped meanwhile stays stopped.
+                if (this.IsRunning)
+                {
+                    this.MessageTimer.Start();
+                }
+            }
         }
     }
 }
