@@ -101,8 +101,7 @@ namespace Torlafen.Print.Statistics
 		}
 
 		/// <summary>
-		/// Equals is not paired with a GetHashCode override, so hashed collections still compare by
-		/// reference.
+		/// Jobs are equal when both name and identifier match; the hash code follows the same two.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
@@ -114,6 +113,11 @@ namespace Torlafen.Print.Statistics
 			}
 
 			return false;
+		}
+
+		public override int GetHashCode()
+		{
+			return JobIdentifier ^ (JobName?.GetHashCode() ?? 0);
 		}
 
 		public XmlSchema GetSchema()
@@ -183,7 +187,8 @@ namespace Torlafen.Print.Statistics
 
 		internal void UpdateState(SynchPrintJob job)
 		{
-			switch (job.JobStatus)
+			// A finished job is also Retained (384 = Printed | Retained), so that flag is masked off.
+			switch (job.JobStatus & ~PrintJobStatus.Retained)
 			{
 				case PrintJobStatus.Deleted:
 				case PrintJobStatus.Deleting:

@@ -130,6 +130,11 @@ namespace Torlafen.Print.Statistics
 				SetActiveJob(null);
 				return;
 			}
+			else
+			{
+				// Any other poll breaks the run of idle polls.
+				IdleCount = 0;
+			}
 		}
 
 		private void MonitorChanges()
@@ -212,6 +217,8 @@ namespace Torlafen.Print.Statistics
 			else
 			{
 				ActiveJob = _savedJobs.ElementAt(foundIndex);
+				LastPageCount = null;
+				IdleCount = 0;
 			}
 		}
 	}
