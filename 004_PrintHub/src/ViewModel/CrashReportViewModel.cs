@@ -60,7 +60,8 @@ namespace PrintHub.ViewModel
       public void SaveReport()
       {
          // Fields are day, month, year, minute, hour, second, padded. For example 5 Mar 2024
-         // 14:07:09 gives Crash_05032024071409.zip, so crashes in different seconds get different names.
+         // 14:07:09 gives Crash_05032024071409.zip, so crashes in different seconds get
+         // different names.
          var zipName = String.Format("Crash_{0:D2}{1:D2}{2}{3:D2}{4:D2}{5:D2}.zip", CrashTime.Day, CrashTime.Month, CrashTime.Year, CrashTime.Minute, CrashTime.Hour, CrashTime.Second);
          SupportReport.SaveReport(CrashFolder, zipName, CrashTime, this);
       }
