@@ -47,7 +47,7 @@ namespace PrintHub.Tests
 
             _device.Spits = 8000000000;
             printer.UpdateStatus();
-            Assert.Equal(8000000000UL, ((IStatisticStatus)printer.InternalStatus).CyanSpitsUsed);
+            Assert.Equal(8000000000UL, printer.InternalStatus.CyanSpitsUsed);
         }
 
         [Fact]
@@ -92,11 +92,11 @@ namespace PrintHub.Tests
             var status = printer.InternalStatus;
             Assert.Equal(new byte[] { 0x1b, 0x04, 0x03, 0x01, 0, 0, 0, 0 }, status.RequestStatusCommand(1));
             Assert.Throws<ArgumentException>(() => status.RequestStatusCommand(2));
-            Assert.Equal(new byte[] { 0x1b, 0x04, 0x00, 0x1F, 1, 40, 0, 0 }, ((ICartridgeStatus)status).SetMaintenanceWipesCommand(40));
-            Assert.Equal(new byte[] { 0x1b, 0x04, 0x00, 0x27, 2, 0, 3, 0 }, ((ICartridgeStatus)status).SetInkLow0Command(1000000));
+            Assert.Equal(new byte[] { 0x1b, 0x04, 0x00, 0x1F, 1, 40, 0, 0 }, status.SetMaintenanceWipesCommand(40));
+            Assert.Equal(new byte[] { 0x1b, 0x04, 0x00, 0x27, 2, 0, 3, 0 }, status.SetInkLow0Command(1000000));
             Assert.Equal(new byte[] { 0x1b, 0x04, 0x0c, (byte)'0', (byte)'4', (byte)'2', 0, 0 }, status.SetUsbSerialNumberCommand("042"));
             Assert.Throws<ArgumentException>(() => status.SetUsbSerialNumberCommand("42"));
-            Assert.Equal(new byte[] { 0x1B, 0x2A, 0x6D, 0x06, 0xA2, 0x32, 0x02, 0x58 }, ((ILabelFeedStatus)status).MoveTagCommand(300));
+            Assert.Equal(new byte[] { 0x1B, 0x2A, 0x6D, 0x06, 0xA2, 0x32, 0x02, 0x58 }, status.MoveTagCommand(300));
             Assert.Equal(176, status.Size);
 
             var dump = new StringWriter();

@@ -48,7 +48,7 @@ namespace ElreVel.UI.WPF.Command
     public class RelayCommand<T> : RelayCommand
     {
         public RelayCommand(Action<T> execute, Predicate<T> canExecute = null)
-            : base(obj => execute((T)obj), canExecute == null ? (Predicate<object>)null : obj => canExecute((T)obj))
+            : base(obj => execute((T)obj), canExecute == null ? null : obj => canExecute((T)obj))
         {
         }
     }

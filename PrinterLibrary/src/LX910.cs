@@ -553,7 +553,7 @@ namespace PrinterLibrary
                     // InkLow and CarrierServoError. With no array, no errors are reported.
                     return _lx910Status.ErrorFlag == null ?
                         ErrorFlagsLX910.None :
-                        (ErrorFlagsLX910)((int)_lx910Status.ErrorFlag[0] | ((int)_lx910Status.ErrorFlag[1] << 8) | ((int)_lx910Status.ErrorFlag[2] << 16));
+                        (ErrorFlagsLX910)(_lx910Status.ErrorFlag[0] | (_lx910Status.ErrorFlag[1] << 8) | (_lx910Status.ErrorFlag[2] << 16));
                 }
             }
             internal MediaStatusLX910 MediaStatus

@@ -133,7 +133,7 @@ namespace PrintHub.ViewModel
 
       public double PercentagePerPrint => PrintJob.CartridgeUsedPerPrint.Maximum;
 
-      public string PrinterTitle => ((ITorlafenPrinter)PrintJob.PrinterUsed).DriverName;
+      public string PrinterTitle => PrintJob.PrinterUsed.DriverName;
 
       public int PrintsFromFull => PrintJob.PrintsPerCartridge;
 

@@ -234,7 +234,7 @@ namespace PrintHub.Model.Communication
                 Trace.Info("Tell print queue to abort.");
                 if (printer != null)
                 {
-                    ((ITorlafenPrinter)printer).LocalQueue.CancelAllJobs();
+                    printer.LocalQueue.CancelAllJobs();
                 }
             }
             return shouldRetry;
@@ -254,10 +254,10 @@ namespace PrintHub.Model.Communication
                     case RfidResult.RFID_WaitingOnError:
                         return AskForRetry("\nWaiting for printer to have stock loaded with no errors.  Retry?\nClick Yes to retry.\nClick No to abort.", null);
                     case RfidResult.RFID_NoTagFound:
-                        return AskForRetry("\nNo RFID tag was found.  Retry on next label?\nClick Yes to retry.\nClick No to abort.", printer as ITorlafenPrinter);
+                        return AskForRetry("\nNo RFID tag was found.  Retry on next label?\nClick Yes to retry.\nClick No to abort.", printer);
                     case RfidResult.RFID_WriteError:
                     default:
-                        return AskForRetry("\nFailed to write RFID tag.  Retry on next label?\nClick Yes to retry.\nClick No to abort.", printer as ITorlafenPrinter);
+                        return AskForRetry("\nFailed to write RFID tag.  Retry on next label?\nClick Yes to retry.\nClick No to abort.", printer);
                 }
             }
             catch (Exception x)

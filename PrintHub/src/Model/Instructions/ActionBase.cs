@@ -22,7 +22,7 @@ namespace PrintHub.Model.Instructions
         }
 
         protected ActionBase(string actionName, Action action, Condition actionPossible)
-            : this(actionName, action == null ? (FailableAction)null : () => { action(); return true; }, actionPossible)
+            : this(actionName, action == null ? null : () => { action(); return true; }, actionPossible)
         {
         }
 
