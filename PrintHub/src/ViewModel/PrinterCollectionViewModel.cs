@@ -101,8 +101,7 @@ namespace PrintHub.ViewModel
 			}
 			set
 			{
-				bool flag = this._activePrinter != value;
-				if(flag)
+				if(this._activePrinter != value)
 				{
 					Trace.Info("Active printer changing - old: " + (this._activePrinter?.PrinterName) + " new: " + value?.PrinterName);
 					this._activePrinter = value;
@@ -131,19 +130,15 @@ namespace PrintHub.ViewModel
 		{
 			get
 			{
-				bool isDisposing = this.IsDisposing;
-				Dispatcher result;
-				if(isDisposing)
+				if(this.IsDisposing)
 				{
 					this.Trace.Info("We are using a dispatcher while disposing...");
-					result = null;
+					return null;
 				}
 				else
 				{
-					Application current = Application.Current;
-					result = ((current != null) ? current.Dispatcher : null);
+					return Application.Current?.Dispatcher;
 				}
-				return result;
 			}
 		}
 
@@ -194,8 +189,7 @@ namespace PrintHub.ViewModel
 			}
 			set
 			{
-				bool flag = this.BackingPrinters.OnlineOnly != value;
-				if(flag)
+				if(this.BackingPrinters.OnlineOnly != value)
 				{
 					this.Trace.Info(string.Format("Filtering Printer list [OnlineOnly] {0}", value));
 					this.BackingPrinters.OnlineOnly = value;
@@ -230,8 +224,7 @@ namespace PrintHub.ViewModel
 			}
 			set
 			{
-				bool flag = this._selectedError != value;
-				if(flag)
+				if(this._selectedError != value)
 				{
 					Trace.Info("Changing Selected Error to " + value?.Title + ". Priority: " + value?.Priority);
 					this._selectedError = value;
@@ -244,8 +237,7 @@ namespace PrintHub.ViewModel
 		{
 			get
 			{
-				PrinterViewModel selectedErrorPrinter = this.SelectedErrorPrinter;
-				return selectedErrorPrinter?.PrinterErrors.Where((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored);
+				return this.SelectedErrorPrinter?.PrinterErrors.Where((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored);
 			}
 		}
 
@@ -257,17 +249,14 @@ namespace PrintHub.ViewModel
 			}
 			set
 			{
-				bool flag = this._selectedPrinter != value;
-				if(flag)
+				if(this._selectedPrinter != value)
 				{
 					this.Trace.Info($"Changing Selected Error Printer to {value?.PrinterName} with {value?.PrinterErrors?.Count} Errors");
 					// The window is raised only when the selection goes from none to a printer.
 					// Switching between error printers leaves the window where it is.
-					bool flag2 = this._selectedPrinter == null;
-					if(flag2)
+					if(this._selectedPrinter == null)
 					{
-						bool flag3 = this.WindowState == WindowState.Minimized;
-						if(flag3)
+						if(this.WindowState == WindowState.Minimized)
 						{
 							this.WindowState = WindowState.Normal;
 						}
@@ -281,15 +270,13 @@ namespace PrintHub.ViewModel
 					}
 					this._selectedPrinter = value;
 					this.OnPropertyChanged("SelectedErrorPrinter");
-					bool flag4 = this._selectedPrinter == null;
-					if(flag4)
+					if(this._selectedPrinter == null)
 					{
 						this.SelectedError = null;
 					}
 					else
 					{
-						bool flag5 = this._selectedPrinter.PrinterErrors.Count > 0;
-						if(flag5)
+						if(this._selectedPrinter.PrinterErrors.Count > 0)
 						{
 							// Errors that are not Ignored are preferred. If every error is
 							// Ignored, the first one is still selected so the panel has something
@@ -313,14 +300,13 @@ namespace PrintHub.ViewModel
 		{
 			get
 			{
-				bool? shouldShutDownAfterPrinting = this._shouldShutDownAfterPrinting;
 				// An explicit value from the setter overrides the derived rule. Once it is set to
 				// false, the app does not close after printing for the rest of the session.
-				return (shouldShutDownAfterPrinting == null) ? (this.BootedFromPrinting && this.HasStartedPrinting && App.ShutDownAfterPrinting) : shouldShutDownAfterPrinting.GetValueOrDefault();
+				return this._shouldShutDownAfterPrinting ?? (this.BootedFromPrinting && this.HasStartedPrinting && App.ShutDownAfterPrinting);
 			}
 			set
 			{
-				this._shouldShutDownAfterPrinting = new bool?(value);
+				this._shouldShutDownAfterPrinting = value;
 				this.OnPropertyChanged("ShouldShutDownAfterPrinting");
 			}
 		}
@@ -341,8 +327,7 @@ namespace PrintHub.ViewModel
 			}
 			set
 			{
-				bool flag = this._showUpdates != value;
-				if(flag)
+				if(this._showUpdates != value)
 				{
 					this.Trace.Info(string.Format("Toggle Show Updates: {0}", value));
 					this._showUpdates = value;
@@ -367,31 +352,27 @@ namespace PrintHub.ViewModel
 			}
 			set
 			{
-				bool flag = false;
-				bool flag2 = this.WindowState != value;
-				if(flag2)
+				bool bringToFront = false;
+				if(this.WindowState != value)
 				{
 					this.Trace.Info(string.Format("[CHANGE] Window State - old: {0}, new: {1}", this.WindowState, value));
 					this._windowState = value;
 					this.OnPropertyChanged("WindowState");
-					bool flag3 = this._windowState != WindowState.Minimized;
-					if(flag3)
+					if(this._windowState != WindowState.Minimized)
 					{
-						flag = true;
+						bringToFront = true;
 					}
 				}
 				else
 				{
 					// Setting Normal while already Normal still raises the window. Setting
 					// Minimized again does nothing.
-					bool flag4 = this.WindowState == WindowState.Normal;
-					if(flag4)
+					if(this.WindowState == WindowState.Normal)
 					{
-						flag = true;
+						bringToFront = true;
 					}
 				}
-				bool flag5 = flag;
-				if(flag5)
+				if(bringToFront)
 				{
 					this.Trace.Info("Bring topmost briefly and set focus");
 					Window win = Application.Current.MainWindow;
@@ -424,8 +405,7 @@ namespace PrintHub.ViewModel
 			this.UpdateChecker = new UpdateCheck();
 			this.Manager = manager;
 			this.BootedFromPrinting = bootedFromPrinting;
-			bool flag = this.BootedFromPrinting && launchMinimized;
-			if(flag)
+			if(this.BootedFromPrinting && launchMinimized)
 			{
 				Trace.Info(string.Format("Launching PrintHub Minimized. Booted From Print: {0}, ", this.BootedFromPrinting) + string.Format("LaunchMinimized: {0}", launchMinimized));
 				this.WindowState = WindowState.Minimized;
@@ -436,10 +416,9 @@ namespace PrintHub.ViewModel
 			}, (object obj) => Updater.UpdaterInstalled && this.AllIdle);
 			this.BeginCommand = new RelayCommand(new Action<object>(this.Start));
 			// Each OEM registers its own set of models. An unrecognized OEM registers nothing.
-			PrintHubOem printHubOem = oem;
-			if(printHubOem != PrintHubOem.Torlafen)
+			if(oem != PrintHubOem.Torlafen)
 			{
-				if(printHubOem == PrintHubOem.Elvelix)
+				if(oem == PrintHubOem.Elvelix)
 				{
 					this.Manager.Register(new PrinterRegistration<PrinterCollectionViewModel.IColor200>(new PrinterConstructor<PrinterCollectionViewModel.IColor200>(PrinterCollectionViewModel.IColor200.Constructor), PrinterCollectionViewModel.IColor200.DefaultDriver, RegistryId.FromVendor(Vendor.Infiniti), RegistryId.FromString("0042")));
 				}
@@ -461,8 +440,7 @@ namespace PrintHub.ViewModel
 			foreach(ITorlafenPrinter printer in this.BackingPrinters)
 			{
 				// RFID encoding is forced on for every RFID-capable printer found at startup.
-				bool flag2 = printer is IHaveRfid && !printer.GetIniValue(IniValue.RfidEncodingEnabled);
-				if(flag2)
+				if(printer is IHaveRfid && !printer.GetIniValue(IniValue.RfidEncodingEnabled))
 				{
 					printer.SetIniValue(IniValue.RfidEncodingEnabled, true);
 				}
@@ -474,16 +452,14 @@ namespace PrintHub.ViewModel
 			try
 			{
 				this.Trace.Info("Check for updates...");
-				bool flag = this._activePrinter?.AssociatedPrinter is IP60;
-				if(flag)
+				if(this._activePrinter?.AssociatedPrinter is IP60)
 				{
 					this._activePrinter.AssociatedPrinter.Cartridge.SetSuppressAlignmentNeeded(false);
 				}
 				// Example: with LastFilterChangeAt = 40 and FilterChangeFrequency = 10, the
 				// reminder appears once NumCartridgeChanges reaches 50. The counter is then reset
 				// to the current count.
-				bool flag2 = this._activePrinter?.AssociatedPrinter is IP60 && this._activePrinter.AssociatedPrinter.Cartridge.NumCartridgeChanges >= Settings.Default.LastFilterChangeAt + Settings.Default.FilterChangeFrequency;
-				if(flag2)
+				if(this._activePrinter?.AssociatedPrinter is IP60 && this._activePrinter.AssociatedPrinter.Cartridge.NumCartridgeChanges >= Settings.Default.LastFilterChangeAt + Settings.Default.FilterChangeFrequency)
 				{
 					this.Interaction.ShowMessageBox(InstructionResource.FilterChangeTitle, InstructionResource.FilterChangeIP60);
 					Settings.Default.LastFilterChangeAt = this._activePrinter.AssociatedPrinter.Cartridge.NumCartridgeChanges;
@@ -492,11 +468,9 @@ namespace PrintHub.ViewModel
 				UpdateState updateState = Updater.CheckForUpdates(Settings.Default.BetaUpdates ? VersionPriority.Beta : VersionPriority.Release, "en-US");
 				this.Trace.Info("Updater returned: " + updateState.ToString());
 				this.ShowUpdates = (updateState == UpdateState.UpdatesFound);
-				bool showUpdates = this.ShowUpdates;
-				if(showUpdates)
+				if(this.ShowUpdates)
 				{
-					bool flag3 = this.WindowState == WindowState.Minimized;
-					if(flag3)
+					if(this.WindowState == WindowState.Minimized)
 					{
 						this.WindowState = WindowState.Normal;
 					}
@@ -569,8 +543,7 @@ namespace PrintHub.ViewModel
 			while(i < this.ErrorPrinters.Count)
 			{
 				PrinterViewModel printer = this.ErrorPrinters[i];
-				bool flag = !PrinterCollectionViewModel.HasPriorityErrors(printer);
-				if(flag)
+				if(!PrinterCollectionViewModel.HasPriorityErrors(printer))
 				{
 					Dispatcher dispatcher = this.Dispatcher;
 					if(dispatcher != null)
@@ -587,29 +560,23 @@ namespace PrintHub.ViewModel
 					i++;
 				}
 			}
-			using(IEnumerator<PrinterViewModel> enumerator = this.AvailablePrinters.GetEnumerator())
+			foreach(PrinterViewModel printer in this.AvailablePrinters)
 			{
-				while(enumerator.MoveNext())
+				if(PrinterCollectionViewModel.HasPriorityErrors(printer) && !this.ErrorPrinters.Contains(printer))
 				{
-					PrinterViewModel printer2 = enumerator.Current;
-					bool flag2 = PrinterCollectionViewModel.HasPriorityErrors(printer2) && !this.ErrorPrinters.Contains(printer2);
-					if(flag2)
+					Dispatcher dispatcher = this.Dispatcher;
+					if(dispatcher != null)
 					{
-						Dispatcher dispatcher2 = this.Dispatcher;
-						if(dispatcher2 != null)
+						dispatcher.Invoke(delegate
 						{
-							dispatcher2.Invoke(delegate
+							this.ErrorPrinters.Add(printer);
+							// Selection moves to the new printer only when the currently
+							// selected printer's errors have all been dismissed.
+							if(this.SelectedErrorPrinter != null && !PrinterCollectionViewModel.PrinterHasError(this.SelectedErrorPrinter) && PrinterCollectionViewModel.PrinterHasError(printer))
 							{
-								this.ErrorPrinters.Add(printer2);
-								// Selection moves to the new printer only when the currently
-								// selected printer's errors have all been dismissed.
-								bool flag3 = this.SelectedErrorPrinter != null && !PrinterCollectionViewModel.PrinterHasError(this.SelectedErrorPrinter) && PrinterCollectionViewModel.PrinterHasError(printer2);
-								if(flag3)
-								{
-									this.SelectedErrorPrinter = printer2;
-								}
-							});
-						}
+								this.SelectedErrorPrinter = printer;
+							}
+						});
 					}
 				}
 			}
@@ -652,8 +619,7 @@ namespace PrintHub.ViewModel
 				{
 					// The timer is restarted only if polling has not been stopped in the meantime.
 					// This keeps StopPollingStatus and LaunchUpdater in effect.
-					bool timersEnabled = this._timersEnabled;
-					if(timersEnabled)
+					if(this._timersEnabled)
 					{
 						this._refreshTimer.Start();
 					}
@@ -676,8 +642,7 @@ namespace PrintHub.ViewModel
 				}
 				finally
 				{
-					bool timersEnabled = this._timersEnabled;
-					if(timersEnabled)
+					if(this._timersEnabled)
 					{
 						this._statusTimer.Start();
 					}
@@ -691,22 +656,19 @@ namespace PrintHub.ViewModel
 			// printing and shutdown decision is made.
 			this.BackingPrinters.UpdateStatus();
 			this.CheckErrorPrinters();
-			bool flag = !this.HasStartedPrinting && this.IsAnyPrinterPrinting;
-			if(flag)
+			if(!this.HasStartedPrinting && this.IsAnyPrinterPrinting)
 			{
 				this.Trace.Info("[CHANGE] Some printer has started the printing process.");
 				this.HasStartedPrinting = true;
 			}
 			this.ShouldCloseAfterPrint();
-			bool onlineOnly = this.OnlineOnly;
-			if(onlineOnly)
+			if(this.OnlineOnly)
 			{
 				// With OnlineOnly on, printers can drop in or out of the list as their status
 				// changes, so the view list is resynced on every status poll.
 				this.Interaction.Dispatch(new Action(this.OnBackingPrintersChanged));
 			}
-			bool generatePrinterStatusXML = Settings.Default.GeneratePrinterStatusXML;
-			if(generatePrinterStatusXML)
+			if(Settings.Default.GeneratePrinterStatusXML)
 			{
 				string path = Path.Combine(ElreVel.Torlafen_URI.ComputerLocations.TorlafenApplicationData("PrintHub"), "PrinterStatus.xml");
 				PrinterLibrary.Statistics.PrinterStatusXMLGenerator.AllPrinterStatusXML(this.BackingPrinters, Environment.MachineName).Save(path);
@@ -725,13 +687,11 @@ namespace PrintHub.ViewModel
 		{
 			// While BlockUpdate is true, the list is frozen and BackingPrinters is not replaced.
 			// If it is set before the first refresh, BackingPrinters stays null.
-			bool blockUpdate = this.BlockUpdate;
-			if(!blockUpdate)
+			if(!this.BlockUpdate)
 			{
 				this.Manager.RefreshPrinterList();
 				TorlafenPrinterCollection printers = this.Manager.GetAllPrinters();
-				bool flag = this.BackingPrinters == null;
-				if(flag)
+				if(this.BackingPrinters == null)
 				{
 					this.BackingPrinters = printers;
 				}
@@ -762,11 +722,9 @@ namespace PrintHub.ViewModel
 
 		private void SelectActivePrinter()
 		{
-			bool flag = this.ActivePrinter == null || !this.AvailablePrinters.Contains(this.ActivePrinter);
-			if(flag)
+			if(this.ActivePrinter == null || !this.AvailablePrinters.Contains(this.ActivePrinter))
 			{
-				bool flag2 = this.AvailablePrinters.Count > 0;
-				if(flag2)
+				if(this.AvailablePrinters.Count > 0)
 				{
 					// A printer with a known status is preferred. If none has one, the first
 					// printer is used.
@@ -777,16 +735,13 @@ namespace PrintHub.ViewModel
 
 		private void ShouldCloseAfterPrint()
 		{
-			bool shouldShutDownAfterPrinting = this.ShouldShutDownAfterPrinting;
-			if(shouldShutDownAfterPrinting)
+			if(this.ShouldShutDownAfterPrinting)
 			{
-				bool isAnyPrinterPrinting = this.IsAnyPrinterPrinting;
-				if(!isAnyPrinterPrinting)
+				if(!this.IsAnyPrinterPrinting)
 				{
 					// A printer that is in error or an update notice that is showing cancels the
 					// auto-close, so the user can see it.
-					bool flag = this.SelectedErrorPrinter != null || this.ShowUpdates;
-					if(flag)
+					if(this.SelectedErrorPrinter != null || this.ShowUpdates)
 					{
 						this.Trace.Info("[CANCEL] Exit behavior. All printers done printing, but there are displayed updates or a printer is in error condition.");
 						this.ShouldShutDownAfterPrinting = false;
@@ -805,23 +760,21 @@ namespace PrintHub.ViewModel
 			this.Trace.Info("Window loaded. Start interaction logic.");
 			// The handlers are attached here, once, when the window has loaded. If BeginCommand
 			// runs again, a second set of handlers is added.
-			this._statusTimer.Elapsed += delegate(object e, ElapsedEventArgs s)
+			this._statusTimer.Elapsed += delegate(object sender, ElapsedEventArgs e)
 			{
 				this.PollStatus();
 			};
-			this._refreshTimer.Elapsed += delegate(object e, ElapsedEventArgs s)
+			this._refreshTimer.Elapsed += delegate(object sender, ElapsedEventArgs e)
 			{
 				this.PollRefresh();
 			};
 			this.StartPollingStatus();
 			// The message loop runs only when at least one printer supports RFID.
-			bool flag = this.BackingPrinters.OfType<IHaveRfid>().Any<IHaveRfid>();
-			if(flag)
+			if(this.BackingPrinters.OfType<IHaveRfid>().Any<IHaveRfid>())
 			{
 				this.MessageLoop.Start();
 			}
-			bool shouldCheckForUpdates = this.UpdateChecker.ShouldCheckForUpdates;
-			if(shouldCheckForUpdates)
+			if(this.UpdateChecker.ShouldCheckForUpdates)
 			{
 				this.CheckForUpdates();
 			}
@@ -829,8 +782,7 @@ namespace PrintHub.ViewModel
 
 		private void UpdateErrorSelection(bool overrideSelection = false)
 		{
-			bool flag = overrideSelection;
-			if(flag)
+			if(overrideSelection)
 			{
 				Dispatcher dispatcher = this.Dispatcher;
 				if(dispatcher != null)
@@ -840,17 +792,15 @@ namespace PrintHub.ViewModel
 					dispatcher.Invoke<PrinterViewModel>(() => this.SelectedErrorPrinter = null);
 				}
 			}
-			bool flag2 = this.ErrorPrinters.Count > 0;
-			if(flag2)
+			if(this.ErrorPrinters.Count > 0)
 			{
-				bool flag3 = this.SelectedErrorPrinter == null || !this.ErrorPrinters.Contains(this.SelectedErrorPrinter);
-				if(flag3)
+				if(this.SelectedErrorPrinter == null || !this.ErrorPrinters.Contains(this.SelectedErrorPrinter))
 				{
 					this.Trace.Info(this.SelectedErrorPrinter?.PrinterName + " does not have errors. Find new error printer");
-					Dispatcher dispatcher2 = this.Dispatcher;
-					if(dispatcher2 != null)
+					Dispatcher dispatcher = this.Dispatcher;
+					if(dispatcher != null)
 					{
-						dispatcher2.Invoke(delegate
+						dispatcher.Invoke(delegate
 						{
 							this.SelectedErrorPrinter = (this.ErrorPrinters.FirstOrDefault((PrinterViewModel p) => p.PrinterErrors.Any((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored)) ?? this.ErrorPrinters[0]);
 						});
@@ -860,14 +810,13 @@ namespace PrintHub.ViewModel
 				{
 					// The selected error is replaced when it has left the printer's error list.
 					// Errors that are merely Ignored still stay selectable.
-					bool flag4 = this.SelectedErrorPrinter.PrinterErrors.Count > 0 && (this.SelectedError == null || !this.SelectedErrorPrinter.PrinterErrors.Contains(this.SelectedError));
-					if(flag4)
+					if(this.SelectedErrorPrinter.PrinterErrors.Count > 0 && (this.SelectedError == null || !this.SelectedErrorPrinter.PrinterErrors.Contains(this.SelectedError)))
 					{
 						this.Trace.Info(this.SelectedErrorPrinter.PrinterName + " - " + this.SelectedError?.Title + " is no longer a current error. Find new error from this printer.");
-						Dispatcher dispatcher3 = this.Dispatcher;
-						if(dispatcher3 != null)
+						Dispatcher dispatcher = this.Dispatcher;
+						if(dispatcher != null)
 						{
-							dispatcher3.Invoke(delegate
+							dispatcher.Invoke(delegate
 							{
 								this.SelectedError = (this.SelectedErrorPrinter.PrinterErrors.FirstOrDefault((PrinterErrorUI e) => e.Priority > ErrorPriority.Ignored) ?? this.SelectedErrorPrinter.PrinterErrors[0]);
 							});
@@ -877,14 +826,13 @@ namespace PrintHub.ViewModel
 			}
 			else
 			{
-				bool flag5 = this.SelectedErrorPrinter != null || this.SelectedError != null;
-				if(flag5)
+				if(this.SelectedErrorPrinter != null || this.SelectedError != null)
 				{
 					this.Trace.Info("There are no errors. Deselect all error tracking");
-					Dispatcher dispatcher4 = this.Dispatcher;
-					if(dispatcher4 != null)
+					Dispatcher dispatcher = this.Dispatcher;
+					if(dispatcher != null)
 					{
-						dispatcher4.Invoke<PrinterViewModel>(() => this.SelectedErrorPrinter = null);
+						dispatcher.Invoke<PrinterViewModel>(() => this.SelectedErrorPrinter = null);
 					}
 				}
 			}

@@ -12,11 +12,9 @@ namespace PrintHub.ViewModel
 			get
 			{
 				// Elvelix builds never check for updates automatically.
-				bool flag = App.Oem == PrintHubOem.Elvelix;
-				bool result;
-				if(flag)
+				if(App.Oem == PrintHubOem.Elvelix)
 				{
-					result = false;
+					return false;
 				}
 				else
 				{
@@ -24,9 +22,8 @@ namespace PrintHub.ViewModel
 					TimeSpan updateCheckSpan = Settings.Default.UpdateCheckSpan;
 					// A check is due only once the configured span has passed since the last check
 					// and the updater is installed.
-					result = (DateTime.Now - lastUpdateCheck > updateCheckSpan && Updater.UpdaterInstalled);
+					return DateTime.Now - lastUpdateCheck > updateCheckSpan && Updater.UpdaterInstalled;
 				}
-				return result;
 			}
 		}
 	}
