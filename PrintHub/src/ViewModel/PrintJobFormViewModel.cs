@@ -17,6 +17,7 @@ using ElreVel.UI.WPF;
 using ElreVel.UI.WPF.Command;
 using ElreVel.UI.WPF.MVVM;
 using PrinterLibrary;
+using PrinterLibrary.Modules;
 using PrintHub.Model;
 using PrintHub.Properties;
 
@@ -180,9 +181,9 @@ namespace PrintHub.ViewModel
       {
          get
          {
-            // 74.95 is the fallback shown when the job has no printer. The setter then keeps
-            // nothing.
-            return PrintJob.PrinterUsed == null ? 74.95 : PrintJob.PrinterUsed.Cartridge.Cost;
+            // The default cartridge cost is the fallback shown when the job has no printer. The
+            // setter then keeps nothing.
+            return PrintJob.PrinterUsed == null ? Cartridge.DefaultCost : PrintJob.PrinterUsed.Cartridge.Cost;
          }
          set
          {
