@@ -267,7 +267,7 @@ namespace PrintHub.ViewModel {
       this.OnPropertyChanged(nameof(this.CurrentStateUI));
       this.OnPropertyChanged(nameof(this.ScanEdgesEnabled));
       if(!this._skipCount.IsEditing) this.OnPropertyChanged(nameof(this.ScanEdgesSkipCount));
-      // LastState tracks transitions. Leaving RemoveMedia arms a skip count refresh.
+      // LastState tracks transitions. Leaving Paused arms a skip count refresh.
       if(this.LastState != this.CurrentState) {
         if(this.LastState == SystemStatus.Paused) {
           this.ShouldUpdateSkipCount = true;
@@ -276,7 +276,7 @@ namespace PrintHub.ViewModel {
       }
 
       // The refresh waits until commands can be sent, and the flag stays set until then. For
-      // example, RemoveMedia, then a state that cannot send, then one that can: the update happens
+      // example, Paused, then a state that cannot send, then one that can: the update happens
       // at the third event.
       if(this.ShouldUpdateSkipCount && this.CurrentPrinter.CanSendCommands) {
         this.UpdateLX500SkipCount();

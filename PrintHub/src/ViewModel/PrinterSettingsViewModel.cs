@@ -155,7 +155,7 @@ namespace PrintHub.ViewModel
         }
         public void SetUsbSerialNumber()
         {
-            // CurrentValue is read before the write, so the log shows the old number.
+            // USBSerialNumber is read before the write, so the log shows the old number.
             _trace.Info($"{CurrentPrinter.PrinterName}: Setting serial number from {CurrentPrinter.USBSerialNumber} to {UsbSerialNumber}");
             CurrentPrinter.SetUsbSerialNumber(UsbSerialNumber);
             // Dropping the pending value makes the getter read the printer again.
@@ -188,7 +188,7 @@ namespace PrintHub.ViewModel
         }
 
         /// <summary>
-        /// Does nothing when the printer has no stock feed.
+        /// Sends the label feed its paper-out sensor calibration.
         /// </summary>
         public void CalibratePaperOut()
         {

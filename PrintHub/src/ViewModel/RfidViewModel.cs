@@ -104,7 +104,7 @@ namespace PrintHub.ViewModel
             Interaction = interaction;
 
             // Calibration and the read/write test exclude each other, and both need the printer to
-            // be Ready.
+            // be Idle.
             CalibrateCommand = new RelayCommand(obj => StartCalibration(),
                 (obj => !ReadTestExecuting && (CurrentPrinter.CurrentState == SystemStatus.Idle && !CalibrationExecuting)));
 
