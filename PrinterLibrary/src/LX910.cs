@@ -796,10 +796,7 @@ namespace PrinterLibrary
                     throw new ArgumentException("Value cannot be negative");
 
                 var chars = Encoding.ASCII.GetBytes(value);
-                var b = chars[0];
-                var b1 = chars[1];
-                var b2 = chars[2];
-                return new byte[] { 0x1b, 0x04, 0x0c, b, b1, b2, 0x00, 0x00 };
+                return new byte[] { 0x1b, 0x04, 0x0c, chars[0], chars[1], chars[2], 0x00, 0x00 };
             }
             public byte[] StoreFlashPageCommand(int pageNumber)
             {
@@ -821,10 +818,10 @@ namespace PrinterLibrary
                 {
                     var value = field.GetValue(_lx910Status);
                     string valueString;
-                    var value1 = value as byte[];
-                    if (value1 != null)
+                    var bytes = value as byte[];
+                    if (bytes != null)
                         // byte[]
-                        valueString = value1.Select(b => String.Format("0x{0:x0}", b)).Aggregate((a, b) => String.Format("{0} {1}", a, b));
+                        valueString = bytes.Select(b => String.Format("0x{0:x0}", b)).Aggregate((a, b) => String.Format("{0} {1}", a, b));
                     else if (value is char[])
                     {
                         //char[]
