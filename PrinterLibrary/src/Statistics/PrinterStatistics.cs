@@ -33,7 +33,7 @@ namespace PrinterLibrary.Statistics {
 
     private ulong _lastCyanSpits;
 
-    private ActivePrintJob _lastJob;
+    private ActivePrintJob _activeJob;
 
     private ulong _lastMagentaSpits;
     private DateTime _lastTimeStamp;
@@ -42,8 +42,8 @@ namespace PrinterLibrary.Statistics {
     private readonly ITrace _trace = TracerST.Instance;
 
     private ActivePrintJob ActiveJob {
-      get => _lastJob;
-      set => _lastJob = value;
+      get => _activeJob;
+      set => _activeJob = value;
     }
 
     public int EdgeScanSkipCount { get; set; } = 1;
