@@ -414,7 +414,7 @@ namespace PrintHub.ViewModel
 			{
 				this.LaunchUpdater();
 			}, (object obj) => Updater.UpdaterInstalled && this.AllIdle);
-			this.BeginCommand = new RelayCommand(new Action<object>(this.Start));
+			this.BeginCommand = new RelayCommand(this.Start);
 			// Each OEM registers its own set of models. An unrecognized OEM registers nothing.
 			if(oem != PrintHubOem.Torlafen)
 			{
@@ -666,7 +666,7 @@ namespace PrintHub.ViewModel
 			{
 				// With OnlineOnly on, printers can drop in or out of the list as their status
 				// changes, so the view list is resynced on every status poll.
-				this.Interaction.Dispatch(new Action(this.OnBackingPrintersChanged));
+				this.Interaction.Dispatch(this.OnBackingPrintersChanged);
 			}
 			if(Settings.Default.GeneratePrinterStatusXML)
 			{
@@ -701,7 +701,7 @@ namespace PrintHub.ViewModel
 					// keeps its reference to the same instance.
 					this.BackingPrinters.RefreshList(printers);
 				}
-				this.Interaction.Dispatch(new Action(this.OnBackingPrintersChanged));
+				this.Interaction.Dispatch(this.OnBackingPrintersChanged);
 			}
 		}
 
@@ -749,7 +749,7 @@ namespace PrintHub.ViewModel
 					else
 					{
 						this.Trace.Info(string.Format("All printers done printing. Closing application. Number of Printers: {0}", this.BackingPrinters.Count<ITorlafenPrinter>()));
-						this.Dispatcher.Invoke(new Action(global::System.Windows.Application.Current.Shutdown));
+						this.Dispatcher.Invoke(global::System.Windows.Application.Current.Shutdown);
 					}
 				}
 			}
